@@ -1,0 +1,11 @@
+using Extension;
+using UnityEngine;
+using UnityEngine.Serialization;
+using UnityEngine.UIElements;
+
+namespace AlbinBehaviour
+{
+    public class BashBehaviour : StateMachineBehaviour
+    {
+    }
+}

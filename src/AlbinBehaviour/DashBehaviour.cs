@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace AlbinBehaviour
+{
+    public class DashBehaviour : StateMachineBehaviour
+    {
+    }
+}

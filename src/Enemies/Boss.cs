@@ -1,0 +1,13 @@
+using CustomPropertyDrawer;
+using UnityEngine;
+
+namespace Enemies
+{
+    public class Boss : Enemy
+    {
+        protected void DropKey()
+        {
+            
+        }
+    }
+}
