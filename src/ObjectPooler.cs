@@ -67,19 +67,6 @@ public class ObjectPooler : MonoBehaviour
 
         CreatePool(gObj, size);
         current = _poolDictionary[gObj.name].Peek();
-
-        if (usePredicate)
-        {
-            StartCoroutine(predicateDelay > 0f
-                ? WaitForSpawn(AlternativePredicate, predicateDelay)
-                : WaitForSpawn(AlternativePredicate));
-        }
-
-        else
-        {
-            _waitUntilInterval = new WaitUntil(() => interval < _time);
-            StartCoroutine(WaitForSpawn());
-        }
     }
 
     private void OnEnable()

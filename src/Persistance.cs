@@ -16,6 +16,7 @@ public static class Persistance
         using var fs = File.Open(Path.Combine(System.Environment.CurrentDirectory,"Albin.txt"), FileMode.Create,
             FileAccess.Write, FileShare.ReadWrite);
         using StreamWriter writer = new StreamWriter(fs);
+        writer.Write(JsonUtility.ToJson(save));
     }
 
     public static void Load()
@@ -30,6 +31,7 @@ public static class Persistance
         using var reader = new StreamReader(path);
         var data = reader.ReadToEnd();
         var save = JsonUtility.FromJson<SaveFile>(data);
+        SceneManager.LoadScene(save.scene);
     }
 
     public static string LoadConfig()

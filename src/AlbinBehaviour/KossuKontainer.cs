@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using NaughtyAttributes;
 using UnityEngine;
 /* 
  * This is the shit that counts the kossus and varit, used by albin to overwritre

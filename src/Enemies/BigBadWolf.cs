@@ -1,6 +1,4 @@
 using System.Collections;
-using AudioPlayer;
-using CustomEvents;
 using Extension;
 using Routines;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using CustomPropertyDrawer;
 using UnityEngine;
 
 namespace Enemies

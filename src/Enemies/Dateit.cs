@@ -40,8 +40,8 @@ namespace Enemies
             }
             
             Move();
-            
 
+            _primaryAttack ??= StartCoroutine(WaitForAttack());
         }
 
         protected override IEnumerator PrimaryAttack()

@@ -8,6 +8,7 @@ namespace Enemies
     {
 
         public Transform primaryAttackTransform;
+        private Coroutine _primaryAttack;
         
         private void FixedUpdate()
         {
@@ -26,7 +27,11 @@ namespace Enemies
                 jumpRoutine ??= StartCoroutine(Jump());
             }
 
-           
+            if (foeRegistered && _primaryAttack == null)
+            {
+                _primaryAttack = StartCoroutine(PrimaryAttack());
+            }
+
             Move();
 
         }
@@ -49,6 +54,7 @@ namespace Enemies
             
 
             disableMovement = false;
+            _primaryAttack = null;
         }
 
         public override IEnumerator Die()

@@ -209,6 +209,7 @@ namespace Enemies
             yield return new WaitUntil(IsGrounded);
             
             isJumping = false;
+            jumpRoutine = null;
         }
 
         /// <summary>

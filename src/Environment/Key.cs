@@ -1,6 +1,6 @@
 /*
  * A key that, when interacted with, hides its prompt text, becomes kinematic and is parented to
- * Albin so it moves with him. Detach pushes it upward and sideways.
+ * Albin so it moves with him. Detach lets it go and pushes it upward and sideways.
  */
 using UnityEngine;
 
@@ -14,6 +14,8 @@ namespace Environment
         public void Detach()
         {
             var direction = transform.parent.localScale.x;
+            transform.parent = null;
+            rb.isKinematic = false;
             rb.AddForce(new Vector2(direction, 10f), ForceMode2D.Impulse);
         }
 

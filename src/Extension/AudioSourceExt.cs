@@ -27,6 +27,7 @@ namespace Extension
             if (!playPredicate())
             {
                 source.Stop();
+                return;
             }
 
             // Returning while playing lets this be called every frame without restarting the clip.

@@ -1,0 +1,50 @@
+// A stand-in for the Unity engine: UnityEvents with their listeners, called in the order they were added.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<in T0>(T0 arg0);
+    public delegate void UnityAction<in T0, in T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<in T0, in T1, in T2>(T0 arg0, T1 arg1, T2 arg2);
+    public delegate void UnityAction<in T0, in T1, in T2, in T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
+
+    public abstract class UnityEventBase
+    {
+    }
+
+    public abstract class UnityEventBase<TAction> : UnityEventBase where TAction : Delegate
+    {
+        private readonly List<TAction> _calls = new List<TAction>();
+
+        protected TAction[] Calls => _calls.ToArray();
+        public void AddListener(TAction call) => _calls.Add(call);
+        public void RemoveListener(TAction call) => _calls.Remove(call);
+    }
+
+    public class UnityEvent : UnityEventBase<UnityAction>
+    {
+        public void Invoke() => Array.ForEach(Calls, c => c());
+    }
+
+    public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>
+    {
+        public void Invoke(T0 arg0) => Array.ForEach(Calls, c => c(arg0));
+    }
+
+    public class UnityEvent<T0, T1> : UnityEventBase<UnityAction<T0, T1>>
+    {
+        public void Invoke(T0 arg0, T1 arg1) => Array.ForEach(Calls, c => c(arg0, arg1));
+    }
+
+    public class UnityEvent<T0, T1, T2> : UnityEventBase<UnityAction<T0, T1, T2>>
+    {
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2) => Array.ForEach(Calls, c => c(arg0, arg1, arg2));
+    }
+
+    public class UnityEvent<T0, T1, T2, T3> : UnityEventBase<UnityAction<T0, T1, T2, T3>>
+    {
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) => Array.ForEach(Calls, c => c(arg0, arg1, arg2, arg3));
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The engine's state is shared, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Loads the example's scenes, or a small one built from its pieces, and runs them frame by frame.
+public static class Play
+{
+    static Play() => Scenes.Register();
+
+    public static void Load(string scene)
+    {
+        Time.timeScale = 1;
+        SceneManager.LoadScene(scene);
+        Engine.Frame();
+    }
+
+    public static void Build(Action build)
+    {
+        Engine.AddScene("Test", build);
+        Load("Test");
+    }
+
+    public static void Frames(int count)
+    {
+        for (var i = 0; i < count; i++) Engine.Frame();
+    }
+
+    public static void Seconds(float seconds) => Frames((int)Math.Round(seconds / Time.fixedDeltaTime));
+
+    public static void Key(KeyCode key, int frames = 1)
+    {
+        Input.Hold(key, frames);
+        Frames(frames);
+    }
+
+    public static T Find<T>(string name = null) where T : Component =>
+        Engine.SceneObjects.Where(g => name == null || g.name == name).Select(g => g.GetComponent<T>()).First(c => c != null);
+
+    public static T Get<T>(object target, string field)
+    {
+        for (var type = target.GetType(); ; type = type.BaseType)
+            if (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) is { } info)
+                return (T)info.GetValue(target);
+    }
+
+    public static object Call(object target, string method, params object[] arguments) =>
+        target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+            .Invoke(target, arguments);
+
+    // Albin standing at x on a long stretch of ground.
+    public static Albin AlbinOnGround(float x = 0, Action more = null)
+    {
+        Albin albin = null;
+        Build(() =>
+        {
+            Scenes.NewGround(-30, 30);
+            albin = Scenes.Common(x, 0, 200);
+            more?.Invoke();
+        });
+        return albin;
+    }
+
+    public static void Teleport(Component body, float x, float y)
+    {
+        body.transform.position = new Vector3(x, y);
+        body.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+    }
+}
