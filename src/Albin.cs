@@ -101,9 +101,10 @@ public class Albin : DamageableBehaviour
             transform.localScale = localScale;
         }
 
-        // Without input he stops; with it his speed is clamped to moveSpeed before he is pushed on.
+        // Without input he stops on the ground and keeps his way in the air; his speed is clamped to
+        // moveSpeed before he is pushed on.
         var velocity = _rb.velocity;
-        velocity.x = _horizontal == 0f ? 0f : Mathf.Clamp(velocity.x, -moveSpeed, moveSpeed);
+        velocity.x = _horizontal == 0f && IsGrounded() ? 0f : Mathf.Clamp(velocity.x, -moveSpeed, moveSpeed);
         _rb.velocity = velocity;
         _rb.AddForce(new Vector2(acceleration * _horizontal, 0f));
     }

@@ -40,7 +40,7 @@ public class AlbinTests
         Play.Frames(10);
         Play.Key(KeyCode.LeftShift);
         Play.Frames(9);
-        Assert.Equal(0f, albin.GetComponent<Rigidbody2D>().velocity.x);
+        Assert.InRange(albin.GetComponent<Rigidbody2D>().velocity.x, 0, 5);
     }
 
     [Fact]

@@ -1,0 +1,158 @@
+using AlbinBehaviour;
+using Environment;
+using UnityEngine;
+using Xunit;
+
+// Level1 of the example: pickups, the aura, the drowning pool, the rising beer and the moving platforms.
+public class LevelTests
+{
+    private static Albin Level1()
+    {
+        Play.Load("Level1");
+        return Play.Find<Albin>();
+    }
+
+    [Fact]
+    public void ABeerRefillReadiesAlbinsAbilitiesHidesAndReturnsAfterItsCooldown()
+    {
+        var albin = Level1();
+        Play.Key(KeyCode.LeftShift, 15);
+        Play.Teleport(albin, 16, 3);
+        Play.Frames(2);
+        var refill = Play.Find<ResetJumpDash>();
+        Assert.False(refill.sr.enabled);
+        Assert.False(refill.coll.enabled);
+        Assert.True(refill.pSys.isPlaying);
+
+        Play.Key(KeyCode.LeftShift, 3);
+        Assert.Equal(10f, albin.GetComponent<Rigidbody2D>().velocity.x, 1);
+        Play.Seconds(3);
+        Assert.True(refill.sr.enabled);
+        Assert.True(refill.coll.enabled);
+    }
+
+    [Fact]
+    public void TheKeysPromptShowsInReachAndInteractingMakesAlbinCarryIt()
+    {
+        var albin = Level1();
+        var key = Play.Find<Key>();
+        Play.Key(KeyCode.RightArrow, 10);
+        Assert.False(key.interactText.enabled);
+        Play.Key(KeyCode.RightArrow, 25);
+        Assert.True(key.interactText.enabled);
+
+        Play.Key(KeyCode.E);
+        Assert.Equal(albin.transform, key.transform.parent);
+        Assert.False(key.interactText.enabled);
+        var offset = key.transform.position.x - albin.transform.position.x;
+        Play.Key(KeyCode.LeftArrow, 20);
+        Assert.Equal(-offset, key.transform.position.x - albin.transform.position.x, 2);
+    }
+
+    [Fact]
+    public void DetachLetsTheKeyGoWithAPushUpAndTheWayAlbinFaces()
+    {
+        var albin = Level1();
+        var key = Play.Find<Key>();
+        Play.Teleport(albin, 4, 0.5f);
+        Play.Key(KeyCode.E, 2);
+        Play.Key(KeyCode.LeftArrow, 2);
+
+        key.Detach();
+        Play.Frames(10);
+        Assert.Null(key.transform.parent);
+        Assert.True(key.transform.position.y > 1);
+        Assert.True(key.GetComponent<Rigidbody2D>().velocity.x < 0);
+    }
+
+    [Fact]
+    public void InteractingWithAKossuBottleAddsItToTheKontainerAndLightsItsSlot()
+    {
+        var albin = Level1();
+        var kontainer = Play.Find<KossuKontainer>();
+        Play.Teleport(albin, 9, 0.5f);
+        Play.Frames(1);
+        Play.Key(KeyCode.E);
+
+        var bottle = Play.Find<DateVatten>("Kossu2");
+        Assert.Equal(new[] { bottle }, kontainer.kossun);
+        Assert.False(bottle.gameObject.activeSelf);
+        Assert.True(kontainer.transform.GetChild(0).GetChild(0).gameObject.activeSelf);
+        Assert.False(kontainer.transform.GetChild(1).GetChild(0).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheAuraDragsOnAlbinInsideIt()
+    {
+        var albin = Level1();
+        var body = albin.GetComponent<Rigidbody2D>();
+        Play.Teleport(albin, 12, 0.5f);
+        Play.Key(KeyCode.RightArrow, 10);
+        Assert.Equal(10f, body.drag);
+        Assert.True(body.velocity.x < 2.5f);
+        Play.Key(KeyCode.RightArrow, 60);
+        Assert.Equal(0f, body.drag);
+    }
+
+    [Fact]
+    public void DrowningHurtsAlbinOnceASecondWhileHeIsInThePool()
+    {
+        var albin = Level1();
+        Play.Teleport(albin, 40, 0.5f);
+        Play.Seconds(0.9f);
+        Assert.Equal(3, albin.health.hitpoints);
+        Play.Seconds(0.2f);
+        Assert.Equal(2, albin.health.hitpoints);
+        Play.Teleport(albin, 36, 0.5f);
+        Play.Seconds(1.5f);
+        Assert.Equal(2, albin.health.hitpoints);
+    }
+
+    [Fact]
+    public void ALevelResetBringsTheRisingBeerBackAndStopsTheDrowning()
+    {
+        var albin = Level1();
+        var beer = Play.Find<Beer>();
+        Play.Teleport(albin, 40, 0.5f);
+        Play.Seconds(2);
+        Assert.True(beer.transform.position.y > -14.5f);
+
+        Play.Find<EnvironmentController>().ResetLevelEnvironment();
+        Play.Frames(1);
+        Assert.Equal(-15f, beer.transform.position.y, 1);
+        var hitpoints = albin.health.hitpoints;
+        Play.Seconds(2);
+        Assert.Equal(hitpoints, albin.health.hitpoints);
+    }
+
+    [Fact]
+    public void FallingIntoTheAbyssResetsTheLevelAndSendsAlbinBackToHisStart()
+    {
+        var albin = Level1();
+        Play.Teleport(albin, 32, 0.5f);
+        Play.Seconds(2);
+        Assert.Equal(new Vector3(0, 0.5f), albin.transform.position);
+        Assert.True(Play.Find<Beer>().transform.position.y < -14.4f);
+    }
+
+    [Fact]
+    public void PlatformsMoveInStepAndCarryAlbinWhoLeavesWithAPush()
+    {
+        var albin = Level1();
+        var platform = Play.Find<MovingPlatform>("Platform1");
+        Assert.Equal(1f, platform.speedMultiplier);
+        Assert.Equal(6f / 9f, Play.Find<MovingPlatform>("Platform2").speedMultiplier, 3);
+        Play.Teleport(albin, 49.5f, 0.6f);
+        Play.Frames(10);
+        Assert.Equal(platform.transform, albin.transform.parent);
+
+        var start = albin.transform.position - platform.transform.position;
+        Play.Seconds(2);
+        Assert.Equal(start, albin.transform.position - platform.transform.position);
+        Assert.True(platform.transform.position.x > 53);
+        Play.Key(KeyCode.Space);
+        Play.Frames(3);
+        Assert.Null(albin.transform.parent);
+        Assert.Equal(0.4f, albin.GetComponent<Rigidbody2D>().velocity.x, 2);
+    }
+}
