@@ -18,8 +18,9 @@ public static class Scenes
         Engine.AddScene("Level2", Level2);
         Engine.AddScene("Level3", Level3);
 
-        // The project's layer matrix: prompts ignore the ground, and the key's body ignores Albin.
-        Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Interactable"), LayerMask.NameToLayer("Ground"));
+        // The project's layer matrix: prompts meet Albin alone, and the key's body doesn't meet Albin.
+        foreach (var layer in new[] { "Ground", "Interactable", "Key" })
+            Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Interactable"), LayerMask.NameToLayer(layer));
         Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Key"), LayerMask.NameToLayer("Albin"));
     }
 
@@ -65,8 +66,8 @@ public static class Scenes
         stats.moveSpeed = 5f;
         stats.jumpForce = 8f;
         stats.acceleration = 20f;
-        stats.damage = 1;
-        stats.timeInvulnerable = 1f;
+        stats.damage = 2;
+        stats.timeInvulnerable = 0.6f;
         stats.maxHealth = 3;
         return albin.With<Albin>("albinStats", stats, "health", albin.AddComponent<Health>(),
             "representation", albin.AddComponent<SpriteRenderer>(),
@@ -133,14 +134,14 @@ public static class Scenes
                 .consumeEvent.AddListener(kontainer.OnKossuAdded);
         }
 
-        Box(Make("Aura", 12, 1).With<Aura>().gameObject, 2, 2, true);
+        Box(Make("Aura", 16, 1).With<Aura>().gameObject, 2, 2, true);
 
-        var refill = Make("BeerRefill", 16, 3);
+        var refill = Make("BeerRefill", 12, 3);
         Box(refill, 1, 1, true);
         refill.With<ResetJumpDash>("albin", albin, "pSys", refill.AddComponent<ParticleSystem>(), "cooldown", 3f,
             "sr", refill.AddComponent<SpriteRenderer>(), "beerSoundEffect", NewSound(refill));
 
-        Box(Make("DrowningPool", 40, 1).AddComponent<Suffocation>().gameObject, 4, 2, true);
+        Box(Make("DrowningPool", 40, 1).AddComponent<Suffocation>().gameObject, 3, 2, true);
         var beer = Make("RisingBeer", 25, -15);
         beer.With<Beer>("speed", 0.5f, "rb", beer.With<Rigidbody2D>("isKinematic", true));
 

@@ -57,10 +57,10 @@ public class AlbinTests
         Play.Key(KeyCode.X, 9);
         Assert.Equal(3, enemy.hitpoints);
         Play.Frames(2);
-        Assert.Equal(2, enemy.hitpoints);
+        Assert.Equal(1, enemy.hitpoints);
         Play.Key(KeyCode.X);
         Play.Frames(20);
-        Assert.Equal(2, enemy.hitpoints);
+        Assert.Equal(1, enemy.hitpoints);
     }
 
     [Fact]

@@ -17,7 +17,7 @@ public class LevelTests
     {
         var albin = Level1();
         Play.Key(KeyCode.LeftShift, 15);
-        Play.Teleport(albin, 16, 3);
+        Play.Teleport(albin, 12, 3);
         Play.Frames(2);
         var refill = Play.Find<ResetJumpDash>();
         Assert.False(refill.sr.enabled);
@@ -86,7 +86,7 @@ public class LevelTests
     {
         var albin = Level1();
         var body = albin.GetComponent<Rigidbody2D>();
-        Play.Teleport(albin, 12, 0.5f);
+        Play.Teleport(albin, 16, 0.5f);
         Play.Key(KeyCode.RightArrow, 10);
         Assert.Equal(10f, body.drag);
         Assert.True(body.velocity.x < 2.5f);

@@ -1,5 +1,6 @@
 // A stand-in for the Unity engine: plain 2D physics. Bodies fall and take forces, colliders are axis-aligned
-// boxes, dynamic bodies are pushed out of solid colliders, and trigger and collision messages are sent.
+// boxes, dynamic bodies are pushed out of solid colliders and rub on what they rest on, and trigger and
+// collision messages are sent.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -245,6 +246,9 @@ namespace UnityEngine
             {
                 body.position += new Vector2(0, Mathf.Sign(d.y) * y);
                 if (v.y * d.y < 0) v.y = 0;
+                // Friction of Unity's default material (0.4) on a body resting on something.
+                var friction = d.y > 0 ? 0.4f * -gravity.y * body.gravityScale * Time.deltaTime : 0;
+                v.x = Mathf.Abs(v.x) <= friction ? 0 : v.x - Mathf.Sign(v.x) * friction;
             }
 
             body.velocity = v;
