@@ -42,14 +42,14 @@ namespace UnityEngine
         internal void Step(bool first)
         {
             if (done) return;
-            if (!first && (Time.frameCount <= _yieldFrame || Time.time + 1e-4f < _resumeAt ||
-                           _until != null && !_until() || _waitFor != null && !_waitFor.done))
-                return;
-            _resumeAt = 0;
-            _until = null;
-            _waitFor = null;
             try
             {
+                if (!first && (Time.frameCount <= _yieldFrame || Time.time + 1e-4f < _resumeAt ||
+                               _until != null && !_until() || _waitFor != null && !_waitFor.done))
+                    return;
+                _resumeAt = 0;
+                _until = null;
+                _waitFor = null;
                 while (_stack.Count > 0)
                 {
                     var top = _stack.Peek();

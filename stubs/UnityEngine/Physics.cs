@@ -117,11 +117,8 @@ namespace UnityEngine
         private static readonly HashSet<(int, int)> Ignored = new HashSet<(int, int)>();
         private static HashSet<(Collider2D, Collider2D)> _contacts = new HashSet<(Collider2D, Collider2D)>();
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            if (ignore) Ignored.UnionWith(new[] { (layer1, layer2), (layer2, layer1) });
-            else Ignored.ExceptWith(new[] { (layer1, layer2), (layer2, layer1) });
-        }
+        public static void IgnoreLayerCollision(int layer1, int layer2) =>
+            Ignored.UnionWith(new[] { (layer1, layer2), (layer2, layer1) });
 
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = -1) =>
             Circle(point, radius, layerMask).FirstOrDefault();
