@@ -23,7 +23,7 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => FindFirstObjectByType<T>();
 
         public static T FindFirstObjectByType<T>() where T : Object =>
-            Engine.Components.OfType<T>().FirstOrDefault(c => (c as Component)?.gameObject.activeInHierarchy ?? true);
+            Engine.Components.OfType<T>().FirstOrDefault(c => ((Component)(Object)c).gameObject.activeInHierarchy);
 
         public override string ToString() => name;
     }

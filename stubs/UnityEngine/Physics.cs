@@ -202,16 +202,17 @@ namespace UnityEngine
             }
 
             var colliders = Live().ToArray();
-            foreach (var a in colliders.Where(c => !c.isTrigger && Dynamic(c.attachedRigidbody)))
-            foreach (var b in colliders.Where(c => !c.isTrigger && c.attachedRigidbody != a.attachedRigidbody && !Ignores(a, c)))
-                PushOut(a, b);
+            var attached = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
+            foreach (var a in colliders.Where(c => !c.isTrigger && Dynamic(attached[c])))
+            foreach (var b in colliders.Where(c => !c.isTrigger && attached[c] != attached[a] && !Ignores(a, c)))
+                PushOut(a, b, attached[a]);
 
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (var i = 0; i < colliders.Length; i++)
             for (var j = i + 1; j < colliders.Length; j++)
             {
                 var (a, b) = (colliders[i], colliders[j]);
-                var (bodyA, bodyB) = (a.attachedRigidbody, b.attachedRigidbody);
+                var (bodyA, bodyB) = (attached[a], attached[b]);
                 var trigger = a.isTrigger || b.isTrigger;
                 if (bodyA == bodyB || Ignores(a, b) || !Touch(a, b.center, b.halfSize) ||
                     (trigger ? bodyA == null && bodyB == null : !Dynamic(bodyA) && !Dynamic(bodyB))) continue;
@@ -226,13 +227,12 @@ namespace UnityEngine
 
         private static bool Ignores(Collider2D a, Collider2D b) => Ignored.Contains((a.gameObject.layer, b.gameObject.layer));
 
-        private static void PushOut(Collider2D a, Collider2D b)
+        private static void PushOut(Collider2D a, Collider2D b, Rigidbody2D body)
         {
             var d = a.center - b.center;
             var x = a.halfSize.x + b.halfSize.x - Mathf.Abs(d.x);
             var y = a.halfSize.y + b.halfSize.y - Mathf.Abs(d.y);
             if (x <= 0 || y <= 0) return;
-            var body = a.attachedRigidbody;
             var v = body.velocity;
             if (x < y)
             {
