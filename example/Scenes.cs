@@ -18,10 +18,12 @@ public static class Scenes
         Engine.AddScene("Level2", Level2);
         Engine.AddScene("Level3", Level3);
 
-        // The project's layer matrix: prompts meet Albin alone, and the key's body doesn't meet Albin.
+        // The project's layer matrix: prompts meet Albin alone, the key's body doesn't meet Albin, and an enemy's
+        // projectiles don't meet the enemies.
         foreach (var layer in new[] { "Ground", "Interactable", "Key" })
             Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Interactable"), LayerMask.NameToLayer(layer));
         Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Key"), LayerMask.NameToLayer("Albin"));
+        Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Projectile"), LayerMask.NameToLayer("Enemy"));
     }
 
     public static GameObject Make(string name, float x, float y, Transform parent = null, string layer = null, string tag = "Untagged")
@@ -170,10 +172,10 @@ public static class Scenes
         Make("Waypoint", pathTo, 0.5f, path.transform);
         return enemy.With<T>("wg", path.AddComponent<WaypointGroup>(), "representation", enemy.AddComponent<SpriteRenderer>(),
             "enemyLayerCollider", Box(enemy, 1, 1), "health", enemy.With<Health>("_hpMax", 2),
-            "grounded", Box(Make("Grounded", 0, -0.5f, enemy.transform), 0.8f, 0.1f, true),
-            "jumpGap", Box(Make("JumpGap", -0.7f, -0.6f, enemy.transform), 0.2f, 0.2f, true),
-            "jumpObstacle", Box(Make("JumpObstacle", -0.7f, 0.1f, enemy.transform), 0.2f, 0.5f, true),
-            "primaryAttackTransform", Make("AttackPoint", -0.75f, 0, enemy.transform).transform,
+            "grounded", Box(Make("Grounded", 0, -0.5f, enemy.transform, "Enemy"), 0.8f, 0.1f, true),
+            "jumpGap", Box(Make("JumpGap", -0.7f, -0.6f, enemy.transform, "Enemy"), 0.2f, 0.2f, true),
+            "jumpObstacle", Box(Make("JumpObstacle", -0.7f, 0.1f, enemy.transform, "Enemy"), 0.2f, 0.5f, true),
+            "primaryAttackTransform", Make("AttackPoint", -1f, 0, enemy.transform).transform,
             "aggroRange", 4f, "checkAlbinInterval", 0.2f, "ignoreWaypointY", true, "damage", 1, "timeInvulnerable", 0.5f,
             "knockbackMultiplier", 8f, "moveSpeed", 2f, "jumpForce", 6f, "acceleration", 10f,
             "enemyJumpSound", NewSound(enemy), "enemyMoveSound", NewSound(enemy), "enemyDeathSound", NewSound(enemy),
@@ -189,7 +191,7 @@ public static class Scenes
         var animator = Make("PoolerAnimator", 0, 0, pooler.transform);
         animator.With<DecoupledAnimator>("animator", animator.AddComponent<Animator>());
 
-        var projectile = Make("Projectile", x - 1.5f, 0.5f);
+        var projectile = Make("Projectile", x - 1.5f, 0.5f, null, "Projectile");
         projectile.SetActive(false);
         var flying = projectile.With<Projectile>("parent", infuit, "damage", 1, "range", 10f, "timeToLive", 3f,
             "projectileSpeed", 10f, "projectileForce", 500f, "rb", projectile.With<Rigidbody2D>("gravityScale", 0f),
@@ -202,10 +204,12 @@ public static class Scenes
     private static void Level2()
     {
         Common(0, 20, 80);
-        NewGround(-5, 40);
+        NewGround(-5, 22);
+        NewGround(23.5f, 40);
         NewGround(44, 50);
-        NewEnemy<Ekonom>("Ekonom", 10, 8, 12);
-        var dateit = NewEnemy<Dateit>("Dateit", 20, 18, 22);
+        Box(Make("Block", 18.5f, 0.5f, null, "Ground", "Ground"), 0.5f, 1);
+        NewEnemy<Ekonom>("Ekonom", 10, 8, 12).health._hpMax = 4;
+        var dateit = NewEnemy<Dateit>("Dateit", 20, 17, 25);
         Box(Make("Reach", 0, 0, dateit.transform), 3, 1, true);
         NewInfuit(30);
     }

@@ -27,7 +27,8 @@ namespace Enemies
                 jumpRoutine ??= StartCoroutine(Jump());
             }
 
-            if (foeRegistered && _primaryAttack == null)
+            if (foeRegistered && _primaryAttack == null &&
+                Physics2D.OverlapCircle(primaryAttackTransform.position, 0.25f, albinContactFilter2D.layerMask) != null)
             {
                 _primaryAttack = StartCoroutine(PrimaryAttack());
             }
