@@ -1,8 +1,8 @@
 /*
- * Albin, the player. The arrow keys (or A and D) move him, Space jumps while he stands on ground, LeftShift
- * dashes, X bashes the enemy in reach of his attack point and E interacts with what he stands in. His stats
- * come from a ScriptableAlbin. A hit knocks him back and makes him flash while he is invulnerable; out of
- * hitpoints he starts again where he stood at start.
+ * Albin, the player. The arrow keys (or A and D) move him, Space jumps while he stands on ground and once in
+ * the air after a beer refill, LeftShift dashes, X bashes the enemy in reach of his attack point and E
+ * interacts with what he stands in. His stats come from a ScriptableAlbin. A hit knocks him back and makes him
+ * flash while he is invulnerable; out of hitpoints he starts again where he stood at start.
  */
 using System;
 using System.Collections;
@@ -210,6 +210,8 @@ public class Albin : DamageableBehaviour
             _interactable = interactable;
         }
     }
+
+    private void OnTriggerStay2D(Collider2D other) => OnTriggerEnter2D(other);
 
     private void OnTriggerExit2D(Collider2D other)
     {

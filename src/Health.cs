@@ -1,6 +1,7 @@
 /*
  * Hitpoints of Albin or an enemy. Taking damage lowers them and raises onPlayerHurt with where the hit
- * came from; at 0 or below it also raises onPlayerDeath. The owner listens to both.
+ * came from; at 0 or below it also raises onPlayerDeath. The owner listens to both. While the
+ * DamageableBehaviour on its object is not damageable (invulnerable after a hit), a hit does nothing.
  */
 using UnityEngine;
 using UnityEngine.Events;
@@ -20,6 +21,11 @@ public class Health : MonoBehaviour
 
     public void TakeDamage(int damage, Vector2 from)
     {
+        if (TryGetComponent(out DamageableBehaviour owner) && !owner.IsDamageable())
+        {
+            return;
+        }
+
         hitpoints -= damage;
         onPlayerHurt.Invoke(from);
 
