@@ -44,11 +44,18 @@ public static class Program
                     Run(int.Parse(words[1]));
                     break;
                 case "save":
-                    Persistance.Save();
-                    break;
                 case "load":
-                    Persistance.Load();
-                    Run(1);
+                    try
+                    {
+                        if (words[0] == "save") Persistance.Save();
+                        else Persistance.Load();
+                    }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine($"{words[0]}: {e.Message}");
+                    }
+
+                    if (words[0] == "load") Run(1);
                     break;
                 case "quit":
                     return;

@@ -18,12 +18,14 @@ public static class Scenes
         Engine.AddScene("Level2", Level2);
         Engine.AddScene("Level3", Level3);
 
-        // The project's layer matrix: prompts meet Albin alone, the key's body doesn't meet Albin, and an enemy's
-        // projectiles don't meet the enemies.
+        // The project's layer matrix: prompts don't meet the ground, each other or the key's body, the key's body
+        // doesn't meet Albin, an enemy's projectiles don't meet the enemies, and the drowning pool meets Albin alone.
         foreach (var layer in new[] { "Ground", "Interactable", "Key" })
             Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Interactable"), LayerMask.NameToLayer(layer));
         Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Key"), LayerMask.NameToLayer("Albin"));
         Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Projectile"), LayerMask.NameToLayer("Enemy"));
+        for (var layer = 0; layer < 32; layer++)
+            if (layer != LayerMask.NameToLayer("Albin")) Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Pool"), layer);
     }
 
     public static GameObject Make(string name, float x, float y, Transform parent = null, string layer = null, string tag = "Untagged")
@@ -73,7 +75,7 @@ public static class Scenes
         stats.maxHealth = 3;
         return albin.With<Albin>("albinStats", stats, "health", albin.AddComponent<Health>(),
             "representation", albin.AddComponent<SpriteRenderer>(),
-            "primaryAttackTransform", Make("AttackPoint", 0.75f, 0, albin.transform).transform,
+            "primaryAttackTransform", Make("AttackPoint", 1f, 0, albin.transform).transform,
             "groundCheck", Make("GroundCheck", 0, -0.5f, albin.transform).transform);
     }
 
@@ -143,7 +145,7 @@ public static class Scenes
         refill.With<ResetJumpDash>("albin", albin, "pSys", refill.AddComponent<ParticleSystem>(), "cooldown", 3f,
             "sr", refill.AddComponent<SpriteRenderer>(), "beerSoundEffect", NewSound(refill));
 
-        Box(Make("DrowningPool", 40, 1).AddComponent<Suffocation>().gameObject, 3, 2, true);
+        Box(Make("DrowningPool", 40, 1, null, "Pool").AddComponent<Suffocation>().gameObject, 3, 2, true);
         var beer = Make("RisingBeer", 25, -15);
         beer.With<Beer>("speed", 0.5f, "rb", beer.With<Rigidbody2D>("isKinematic", true));
 
@@ -203,15 +205,15 @@ public static class Scenes
 
     private static void Level2()
     {
-        Common(0, 20, 80);
-        NewGround(-5, 22);
-        NewGround(23.5f, 40);
-        NewGround(44, 50);
-        Box(Make("Block", 18.5f, 0.5f, null, "Ground", "Ground"), 0.5f, 1);
+        Common(0, 25, 90);
+        NewGround(-5, 27.5f);
+        NewGround(29, 44);
+        NewGround(48, 54);
+        Box(Make("Block", 24.5f, 0.5f, null, "Ground", "Ground"), 0.5f, 1);
         NewEnemy<Ekonom>("Ekonom", 10, 8, 12).health._hpMax = 4;
-        var dateit = NewEnemy<Dateit>("Dateit", 20, 17, 25);
+        var dateit = NewEnemy<Dateit>("Dateit", 26, 23, 31);
         Box(Make("Reach", 0, 0, dateit.transform), 3, 1, true);
-        NewInfuit(30);
+        NewInfuit(37);
     }
 
     // The wolf hovers over Albin between its domain's start and end.

@@ -7,8 +7,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<in T0>(T0 arg0);
     public delegate void UnityAction<in T0, in T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<in T0, in T1, in T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<in T0, in T1, in T2, in T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     public abstract class UnityEventBase
     {
@@ -20,7 +18,6 @@ namespace UnityEngine.Events
 
         protected TAction[] Calls => _calls.ToArray();
         public void AddListener(TAction call) => _calls.Add(call);
-        public void RemoveListener(TAction call) => _calls.Remove(call);
     }
 
     public class UnityEvent : UnityEventBase<UnityAction>
@@ -38,13 +35,12 @@ namespace UnityEngine.Events
         public void Invoke(T0 arg0, T1 arg1) => Array.ForEach(Calls, c => c(arg0, arg1));
     }
 
-    public class UnityEvent<T0, T1, T2> : UnityEventBase<UnityAction<T0, T1, T2>>
+    // Interactable's fields need these types alone.
+    public class UnityEvent<T0, T1, T2> : UnityEventBase
     {
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) => Array.ForEach(Calls, c => c(arg0, arg1, arg2));
     }
 
-    public class UnityEvent<T0, T1, T2, T3> : UnityEventBase<UnityAction<T0, T1, T2, T3>>
+    public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
     {
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) => Array.ForEach(Calls, c => c(arg0, arg1, arg2, arg3));
     }
 }

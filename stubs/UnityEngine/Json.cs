@@ -1,7 +1,5 @@
 // A stand-in for the Unity engine: JsonUtility over System.Text.Json. Public and [SerializeField] fields are
 // written; an engine object is written as its instance id and read back as the live object with that id.
-using System;
-using System.Collections;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
@@ -11,8 +9,6 @@ namespace UnityEngine
 {
     public static class JsonUtility
     {
-        private static readonly JsonSerializerOptions Options = new JsonSerializerOptions { IncludeFields = true };
-
         public static string ToJson(object obj) => Fields(obj).ToJsonString();
 
         public static T FromJson<T>(string json)
@@ -25,7 +21,7 @@ namespace UnityEngine
                 field.SetValue(result, typeof(Object).IsAssignableFrom(field.FieldType)
                     ? Engine.Components.Cast<Object>().Concat(Engine.Objects)
                         .FirstOrDefault(o => o.GetInstanceID() == (int)value["instanceID"])
-                    : value.Deserialize(field.FieldType, Options));
+                    : value.Deserialize(field.FieldType));
             }
 
             return result;
@@ -38,14 +34,7 @@ namespace UnityEngine
             return json;
         }
 
-        private static JsonNode Node(object value) => value switch
-        {
-            null => null,
-            Object o => new JsonObject { ["instanceID"] = o.GetInstanceID() },
-            string _ or Enum _ => JsonSerializer.SerializeToNode(value),
-            _ when value.GetType().IsPrimitive => JsonSerializer.SerializeToNode(value),
-            IList list => new JsonArray(list.Cast<object>().Select(Node).ToArray()),
-            _ => Fields(value)
-        };
+        private static JsonNode Node(object value) =>
+            value is Object o ? new JsonObject { ["instanceID"] = o.GetInstanceID() } : JsonSerializer.SerializeToNode(value);
     }
 }

@@ -24,8 +24,6 @@ namespace UnityEngine
 
         public static T FindFirstObjectByType<T>() where T : Object =>
             Engine.Components.OfType<T>().FirstOrDefault(c => ((Component)(Object)c).gameObject.activeInHierarchy);
-
-        public override string ToString() => name;
     }
 
     public sealed class GameObject : Object

@@ -47,7 +47,7 @@ namespace UnityEngine
 
         public Collider2D collider { get; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
+        public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
         public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
@@ -79,19 +79,11 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
         internal abstract Vector2 halfSize { get; }
 
-        internal Vector2 center
-        {
-            get
-            {
-                var scale = transform.lossyScale;
-                return (Vector2)transform.position + new Vector2(offset.x * scale.x, offset.y * scale.y);
-            }
-        }
+        internal Vector2 center => transform.position;
 
         public int OverlapCollider(ContactFilter2D filter, Collider2D[] results) =>
             Physics2D.Fill(Physics2D.Solid(filter.useLayerMask ? filter.layerMask : -1)
