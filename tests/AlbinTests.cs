@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using Enemies;
 using UnityEngine;
 using Xunit;
 
@@ -18,13 +20,13 @@ public class AlbinTests
         Play.Key(KeyCode.Space);
         Play.Frames(20);
         Assert.True(albin.transform.position.y > 2.5f);
-        var rising = albin.GetComponent<Rigidbody2D>().velocity.y;
+        var rising = body.velocity.y;
         Play.Key(KeyCode.Space);
-        Assert.True(albin.GetComponent<Rigidbody2D>().velocity.y < rising);
+        Assert.True(body.velocity.y < rising);
         Play.Frames(70);
         Assert.Equal(0.5f, albin.transform.position.y, 2);
         Play.Key(KeyCode.Space);
-        Assert.True(albin.GetComponent<Rigidbody2D>().velocity.y > 7);
+        Assert.True(body.velocity.y > 7);
     }
 
     [Fact]
@@ -44,34 +46,42 @@ public class AlbinTests
     }
 
     [Fact]
-    public void BashHurtsTheEnemyInReachAfterTheAttackTime()
+    public void BashHurtsTheEnemyInReachByAlbinsDamageAfterTheAttackTimeOncePerCooldown()
     {
-        Health enemy = null;
-        Play.AlbinOnGround(0, () =>
-        {
-            var dummy = Scenes.Make("Dummy", 1.5f, 0.5f, null, "Enemy");
-            Scenes.Box(dummy, 1, 1);
-            enemy = dummy.With<Health>("_hpMax", 3);
-        });
+        Play.Load("Level2");
+        var albin = Play.Find<Albin>();
+        var ekonom = Play.Find<Ekonom>();
+        Play.Seconds(0.5f);
+        Play.Teleport(albin, ekonom.transform.position.x - 1.6f, 0.5f);
 
         Play.Key(KeyCode.X, 9);
-        Assert.Equal(3, enemy.hitpoints);
+        Assert.Equal(4, ekonom.health.hitpoints);
         Play.Frames(2);
-        Assert.Equal(1, enemy.hitpoints);
-        Play.Key(KeyCode.X);
-        Play.Frames(20);
-        Assert.Equal(1, enemy.hitpoints);
+        Assert.Equal(2, ekonom.health.hitpoints);
+        Input.Hold(KeyCode.X, 1);
+        Play.Key(KeyCode.RightArrow, 5);
+        Assert.True(albin.GetComponent<Rigidbody2D>().velocity.x > 1);
     }
 
     [Fact]
-    public void AHitKnocksAlbinAwayAndOutOfHitpointsHeStartsAgainAtHisStart()
+    public void AHitKnocksAlbinAwayFlashingAndInvulnerableAndOutOfHitpointsHeStartsAgainAtHisStart()
     {
         var albin = Play.AlbinOnGround(2);
         Play.Seconds(1.1f);
         Play.Key(KeyCode.RightArrow, 20);
 
-        albin.health.TakeDamage(1, albin.transform.position + new Vector3(1, 0));
-        Play.Key(KeyCode.RightArrow, 5);
+        var hitFrom = albin.transform.position + new Vector3(1, 0);
+        albin.health.TakeDamage(1, hitFrom);
+        albin.health.TakeDamage(1, hitFrom);
+        Assert.Equal(2, albin.health.hitpoints);
+        var alphas = new HashSet<float>();
+        for (var i = 0; i < 6; i++)
+        {
+            Play.Key(KeyCode.RightArrow);
+            alphas.Add(albin.representation.color.a);
+        }
+
+        Assert.Equal(new HashSet<float> { 0.2f, 1f }, alphas);
         Assert.True(albin.GetComponent<Rigidbody2D>().velocity.x < 0);
         Assert.True(albin.disableMovement);
         Play.Seconds(1.1f);
@@ -80,19 +90,5 @@ public class AlbinTests
         albin.health.TakeDamage(2, Vector2.zero);
         Assert.Equal(new Vector3(2, 0.5f), albin.transform.position);
         Assert.Equal(3, albin.health.hitpoints);
-    }
-
-    [Fact]
-    public void ResetAbilityCooldownsReadiesTheDashAndAJumpInTheAir()
-    {
-        var albin = Play.AlbinOnGround();
-        Play.Key(KeyCode.LeftShift, 15);
-        Play.Teleport(albin, 0, 6);
-        albin.ResetAbilityCooldowns();
-
-        Play.Key(KeyCode.Space);
-        Assert.True(albin.GetComponent<Rigidbody2D>().velocity.y > 7);
-        Play.Key(KeyCode.LeftShift, 5);
-        Assert.Equal(10f, albin.GetComponent<Rigidbody2D>().velocity.x, 1);
     }
 }

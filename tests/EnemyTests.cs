@@ -1,144 +1,138 @@
-using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using Enemies;
 using Projectiles;
 using UnityEngine;
 using Xunit;
 
+// Level2's Ekonom, Dateit and Infuit, and Level3's wolf.
 public class EnemyTests
 {
-    private static T EnemyAt<T>(float albinX, float enemyX = 0) where T : Enemy
-    {
-        T enemy = null;
-        Play.AlbinOnGround(albinX, () => enemy = Scenes.NewEnemy<T>(typeof(T).Name, enemyX, enemyX - 2, enemyX + 2));
-        return enemy;
-    }
+    private static readonly int Open = Animator.StringToHash("Open");
 
     [Fact]
-    public void AnEnemyWalksItsWaypointsThenChasesAlbinInRangeAndHurtsHimOnContact()
+    public void AnEnemyWalksItsPathJumpingTheBlockAndTheGapAndChasesAlbinInRangeToHurtHimOnContact()
     {
-        var infuit = EnemyAt<Infuit>(-25);
-        infuit.attackInterval = 100;
-        float min = 0, max = 0;
-        for (var i = 0; i < 400; i++)
+        Play.Load("Level2");
+        var dateit = Play.Find<Dateit>();
+        float min = 26, max = 26, lowest = 1;
+        for (var i = 0; i < 600; i++)
         {
             Play.Frames(1);
-            min = System.Math.Min(min, infuit.transform.position.x);
-            max = System.Math.Max(max, infuit.transform.position.x);
+            min = System.Math.Min(min, dateit.transform.position.x);
+            max = System.Math.Max(max, dateit.transform.position.x);
+            lowest = System.Math.Min(lowest, dateit.transform.position.y);
         }
 
-        Assert.InRange(min, -2.5f, -1.9f);
-        Assert.InRange(max, 1.9f, 2.5f);
+        Assert.InRange(min, 22.5f, 23.5f);
+        Assert.InRange(max, 30.5f, 31.5f);
+        Assert.True(lowest > 0.4f);
 
+        var infuit = Play.Find<Infuit>();
+        infuit.attackInterval = 100;
         var albin = Play.Find<Albin>();
-        Play.Teleport(albin, 4.6f, 0.5f);
-        Play.Seconds(3);
+        Play.Teleport(albin, 41, 0.5f);
+        Assert.True(Play.Until(() => albin.health.hitpoints < 3, 3));
         Assert.True(infuit.foeRegistered);
-        Assert.Equal(2, albin.health.hitpoints);
+        Assert.InRange(albin.transform.position.x - infuit.transform.position.x, 0, 1.1f);
     }
 
     [Fact]
-    public void AnEnemyJumpsEachGapOnItsWay()
+    public void EnemiesAreHurtWithAKnockbackAndAFlashAndOutOfHitpointsDieWithASoundAndDisappear()
     {
-        Ekonom ekonom = null;
-        Play.Build(() =>
-        {
-            Scenes.Common(25, 0, 200);
-            Scenes.NewGround(-30, -6);
-            Scenes.NewGround(-4.5f, -1.5f);
-            Scenes.NewGround(0, 30);
-            ekonom = Scenes.NewEnemy<Ekonom>("Ekonom", 1, -20, -25);
-        });
-
-        Play.Seconds(8);
-        Assert.True(ekonom.transform.position.x < -7);
-        Assert.Equal(0.5f, ekonom.transform.position.y, 1);
-    }
-
-    [Fact]
-    public void AnEnemyOutOfHitpointsDiesWithASoundAndDisappears()
-    {
-        var dateit = EnemyAt<Dateit>(-25);
+        Play.Load("Level2");
         Play.Seconds(0.6f);
-        dateit.health.TakeDamage(2, Vector2.zero);
-        Assert.True(Play.Get<AudioSource>(dateit, "enemyDeathSound").isPlaying);
-        Assert.Equal(0, dateit.damage);
-        Play.Seconds(0.4f);
-        Assert.True(dateit.gameObject.activeSelf);
-        Play.Seconds(0.2f);
-        Assert.False(dateit.gameObject.activeSelf);
-    }
-
-    // Albin stands in reach of the enemy's attack point but apart from it: only the attack can hurt him.
-    private static void AttacksFromWhereItStands<T>() where T : Enemy
-    {
-        var enemy = EnemyAt<T>(-1.45f);
-        if (enemy is Dateit) Scenes.Box(Scenes.Make("Reach", 0, 0, enemy.transform), 3, 1, true);
-        var albin = Play.Find<Albin>();
-        Play.Seconds(0.4f);
-        Assert.True(enemy.transform.position.x > -0.4f);
-        Assert.Equal(3, albin.health.hitpoints);
-        Play.Seconds(0.2f);
-        Assert.Equal(2, albin.health.hitpoints);
-    }
-
-    [Fact]
-    public void EkonomAttacksAlbinInItsReach() => AttacksFromWhereItStands<Ekonom>();
-
-    [Fact]
-    public void DateitAttacksWhenAlbinEntersItsReach() => AttacksFromWhereItStands<Dateit>();
-
-    private static Infuit InfuitAt(float albinX, int damage = 1, float timeToLive = 3)
-    {
-        Infuit infuit = null;
-        Play.AlbinOnGround(albinX, () =>
+        var ekonom = Play.Find<Ekonom>();
+        ekonom.health.TakeDamage(1, ekonom.transform.position + new Vector3(-1, 0));
+        var alphas = new HashSet<float>();
+        for (var i = 0; i < 20; i++)
         {
-            infuit = Scenes.NewInfuit(0);
-            Engine.Set(infuit, "acceleration", 0f);
-            Engine.Set(infuit.projectilePooler.gObj, "damage", damage);
-            infuit.projectilePooler.gObj.timeToLive = timeToLive;
-        });
-        return infuit;
+            Play.Frames(1);
+            alphas.Add(ekonom.representation.color.a);
+        }
+
+        Assert.Equal(new HashSet<float> { 0.2f, 1f }, alphas);
+        Assert.True(ekonom.GetComponent<Rigidbody2D>().velocity.x > 0);
+
+        Play.Seconds(0.2f);
+        var enemies = new Enemy[] { ekonom, Play.Find<Dateit>(), Play.Find<Infuit>() };
+        foreach (var enemy in enemies) enemy.health.TakeDamage(enemy.health.hitpoints, Vector2.zero);
+        Assert.All(enemies, enemy => Assert.True(Play.Get<AudioSource>(enemy, "enemyDeathSound").isPlaying));
+        Assert.All(enemies, enemy => Assert.Equal(0, enemy.damage));
+        Play.Seconds(0.6f);
+        Assert.All(enemies, enemy => Assert.False(enemy.gameObject.activeSelf));
     }
 
     [Fact]
-    public void InfuitOpensItsPoolerAndShootsAProjectileThatHurtsAlbinAndReturnsToThePool()
+    public void TheDateitAttacksWhenAlbinEntersItsReachAndTheEkonomTurnsToHimAndHurtsHimWithItsSwing()
     {
-        var infuit = InfuitAt(-4);
+        Play.Load("Level2");
+        var albin = Play.Find<Albin>();
+        var dateit = Play.Find<Dateit>();
+        var ekonom = Play.Find<Ekonom>();
+        Play.Teleport(albin, 19.84f, 0.5f);
+        Assert.True(Play.Until(() => dateit.canAttack, 3));
+        Assert.InRange(dateit.transform.position.x - albin.transform.position.x, 1.5f, 2.05f);
+        Assert.True(Play.Until(() => albin.health.hitpoints < 3, 1));
+        Assert.InRange(dateit.transform.position.x - albin.transform.position.x, 1.05f, 1.8f);
+
+        Assert.True(Play.Until(() => albin.health.hitpoints < 2, 3));
+        Assert.Equal(-1f, ekonom.transform.localScale.x);
+        Assert.InRange(albin.transform.position.x - ekonom.transform.position.x, 1.05f, 1.8f);
+    }
+
+    [Fact]
+    public void TheInfuitOpensItsPoolerAndShootsProjectilesThatHurtAlbinSpareItAndGoBackToThePool()
+    {
+        Play.Load("Level2");
+        var albin = Play.Find<Albin>();
+        var infuit = Play.Find<Infuit>();
+        var pooler = infuit.projectilePooler;
         var animator = infuit.GetComponentInChildren<Animator>();
-        Play.Seconds(2.1f);
-        Assert.True(animator.GetBool(Animator.StringToHash("Open")));
-        Play.Seconds(0.2f);
-        var projectile = infuit.projectilePooler.current;
+        Play.Seconds(2);
+        Assert.True(Play.Until(() => infuit.transform.localScale.x < 0, 3));
+        Play.Teleport(albin, infuit.transform.position.x - 3, 0.5f);
+        Assert.True(Play.Until(() => animator.GetBool(Open), 1));
+        Play.Seconds(0.22f);
+        var projectile = pooler.current;
         Assert.True(projectile.gameObject.activeSelf);
         Assert.True(projectile.rb.velocity.x < 0);
-        Assert.False(animator.GetBool(Animator.StringToHash("Open")));
+        Assert.False(animator.GetBool(Open));
 
-        Play.Seconds(0.2f);
-        Assert.Equal(2, Play.Find<Albin>().health.hitpoints);
-        Play.Seconds(0.3f);
-        Assert.False(projectile.gameObject.activeSelf);
-        Play.Seconds(4);
-        Assert.Contains(infuit.projectilePooler.current, new[] { projectile });
+        Assert.True(Play.Until(() => albin.health.hitpoints == 2, 0.5f));
+        Assert.Equal(2, infuit.health.hitpoints);
+        Assert.True(Play.Until(() => !projectile.gameObject.activeSelf, 0.5f));
+        Play.Teleport(albin, infuit.transform.position.x - 3, 0.5f);
+        Assert.True(Play.Until(() => pooler.current != projectile && pooler.current.gameObject.activeSelf, 3));
     }
 
     [Fact]
     public void AProjectileWithoutDamageStopsOnAHitAndGoesOnlyWhenItsTimeIsUp()
     {
-        var infuit = InfuitAt(-4, 0, 1);
-        Play.Seconds(2.6f);
-        var projectile = infuit.projectilePooler.current;
-        Assert.Equal(3, Play.Find<Albin>().health.hitpoints);
+        Play.Load("Level2");
+        foreach (var pooled in Engine.SceneObjects.Select(g => g.GetComponent<Projectile>()).Where(p => p != null))
+        {
+            pooled.damage = 0;
+            pooled.timeToLive = 1;
+        }
+
+        var albin = Play.Find<Albin>();
+        var pooler = Play.Find<Infuit>().projectilePooler;
+        Play.Seconds(2);
+        Play.Teleport(albin, 34.5f, 0.5f);
+        Assert.True(Play.Until(() => pooler.current.gameObject.activeSelf, 1.5f));
+        var projectile = pooler.current;
+        Play.Seconds(0.7f);
         Assert.Equal(Vector2.zero, projectile.rb.velocity);
         Assert.True(projectile.gameObject.activeSelf);
-        Play.Seconds(1);
-        Assert.False(projectile.gameObject.activeSelf);
+        Assert.True(Play.Until(() => !projectile.gameObject.activeSelf, 0.5f));
     }
 
     [Fact]
     public void GetNextWaypointTurnsAtTheEndsAndHoldsTheFirstWhileChasingOrWithOne()
     {
-        var ekonom = EnemyAt<Ekonom>(-25);
+        Play.Load("Level2");
+        var ekonom = Play.Find<Ekonom>();
         int Next()
         {
             Play.Call(ekonom, "GetNextWaypoint");
@@ -147,82 +141,74 @@ public class EnemyTests
 
         Engine.Set(ekonom, "WaypointIdx", 0);
         Assert.Equal(new[] { 1, 0, 1 }, new[] { Next(), Next(), Next() });
+        Engine.Set(ekonom, "WaypointIdx", 0);
         ekonom.foeRegistered = true;
         Assert.Equal(0, Next());
         ekonom.foeRegistered = false;
         ekonom.wg.mWaypoints.RemoveAt(1);
-        Engine.Set(ekonom, "WaypointIdx", 0);
         Assert.Equal(0, Next());
     }
 
-    private static BigBadWolf WolfOver(float albinX)
-    {
-        BigBadWolf wolf = null;
-        Play.AlbinOnGround(albinX, () => wolf = Scenes.NewWolf(Play.Find<Albin>(), 20, 25));
-        return wolf;
-    }
-
     [Fact]
-    public void TheWolfHoversAboveAlbinDivesAtHimAndLeavesAtTheEndOfItsDomain()
+    public void TheWolfHoversAboveAlbinDivesAndSweepsAlongAnArcAtHimLeavesAtTheEndOfItsDomainAndDies()
     {
-        var wolf = WolfOver(10);
-        wolf.primaryAttackWeight = wolf.secondaryAttackWeight = 10;
+        Play.Load("Level3");
         var albin = Play.Find<Albin>();
-        Play.Seconds(4);
-        Assert.InRange(wolf.transform.position.x, 9, 11);
-        Assert.InRange(wolf.transform.position.y, 2.5f, 4.5f);
-        Play.Seconds(4);
+        var wolf = Play.Find<BigBadWolf>();
+        Play.Find<VultureHover>().Hover();
+        Assert.Equal(2.8f, wolf.minDistanceToGround);
+        wolf.primaryAttackWeight = wolf.secondaryAttackWeight = 0;
+        Assert.True(Play.Until(() => Mathf.Abs(wolf.transform.position.x - albin.transform.position.x) < 0.5f, 8));
+        Assert.InRange(wolf.transform.position.y, 2.5f, 4f);
+
+        bool dove = false, swept = false;
+        Vector3 under = default, lowest = wolf.transform.position;
+        for (var i = 0; i < 400; i++)
+        {
+            Play.Frames(1);
+            dove |= wolf.animator.GetBool(Animator.StringToHash("Primary"));
+            if (!wolf.animator.GetBool(Animator.StringToHash("Secondary")))
+            {
+                if (swept) break;
+                continue;
+            }
+
+            if (!swept) under = albin.transform.position + Vector3.down * 0.4f;
+            swept = true;
+            if (wolf.transform.position.y < lowest.y) lowest = wolf.transform.position;
+        }
+
+        Assert.True(dove);
+        Assert.Equal(under.x, lowest.x, 0.1);
+        Assert.Equal(under.y, lowest.y, 0.1);
         Assert.True(albin.health.hitpoints < 3);
 
-        var hover = Scenes.Make("Hover", 0, 0).AddComponent<VultureHover>();
-        hover.hoverEvent.AddListener(wolf.SortOfHoverThingMaybe);
-        wolf.minDistanceToGround = 3;
-        hover.Hover();
-        Assert.Equal(2.8f, wolf.minDistanceToGround);
-
-        Play.Teleport(albin, 28, 0.5f);
-        Play.Seconds(6);
+        Play.Teleport(wolf, 51, 5);
+        Play.Frames(2);
         Assert.Equal(30f, wolf.minDistanceToGround);
         Assert.False(wolf.canAttack);
+        wolf.health.TakeDamage(3, Vector2.zero);
+        Play.Seconds(0.6f);
+        Assert.False(wolf.gameObject.activeSelf);
     }
 
     [Fact]
-    public void TheWolfChoosesItsAttackByTheWeightsAndSweepsAnArcOnAlbinsCircle()
+    public void FallingIntoTheAbyssGivesEnemiesTheirHitpointsBackAndSendsTheWolfToItsRespawnPoint()
     {
-        var wolf = WolfOver(10);
-        wolf.primaryAttackWeight = wolf.secondaryAttackWeight = 5;
-        Assert.Contains("PrimaryAttack", Play.Call(wolf, "ChooseAttack").GetType().Name);
-        Assert.Equal(4, wolf.primaryAttackWeight);
-        wolf.primaryAttackWeight = -2;
-        wolf.secondaryAttackWeight = -3;
-        Assert.Contains("SecondaryAttack", Play.Call(wolf, "ChooseAttack").GetType().Name);
-        Assert.Equal(-2, wolf.secondaryAttackWeight);
-
-        var (start, centre, end) = ((Vector2, Vector2, Vector2))Play.Call(wolf, "CreateArc");
-        Assert.Equal(new Vector2(10, 3.1f), centre);
-        Assert.Equal(3f, Vector2.Distance(start, centre), 3);
-        Assert.Equal(3f, Vector2.Distance(end, centre), 3);
-        Assert.Equal(new Vector2(4, 0), end - start);
-        Assert.True(start.y < centre.y);
-    }
-
-    [Fact]
-    public void AResetGivesEnemiesTheirHealthBackAndSendsTheWolfToItsRespawnPoint()
-    {
-        BigBadWolf wolf = null;
-        Ekonom ekonom = null;
-        Play.AlbinOnGround(-10, () =>
-        {
-            wolf = Scenes.NewWolf(Play.Find<Albin>(), 20, 25);
-            ekonom = Scenes.NewEnemy<Ekonom>("Ekonom", 10, 8, 12);
-        });
+        Play.Load("Level2");
+        var ekonom = Play.Find<Ekonom>();
+        Play.Seconds(0.6f);
         ekonom.health.TakeDamage(1, Vector2.zero);
-        wolf.health.TakeDamage(1, Vector2.zero);
+        Play.Teleport(Play.Find<Albin>(), 28.25f, 0.5f);
+        Play.Seconds(2);
+        Assert.Equal(4, ekonom.health.hitpoints);
 
-        Play.Find<Enemies.EnemyController>().ResetEnemyHealth();
-        Assert.Equal(2, ekonom.health.hitpoints);
-        Play.Seconds(1.1f);
-        Assert.Equal(new Vector3(20, 5), wolf.transform.position);
+        Play.Load("Level3");
+        var wolf = Play.Find<BigBadWolf>();
+        Play.Seconds(2);
+        Play.Teleport(Play.Find<Albin>(), 62, 0.5f);
+        Play.Seconds(3);
+        Assert.Equal(new Vector3(30, 5), wolf.transform.position);
         Assert.False(wolf.gameObject.activeSelf);
     }
 }

@@ -13,17 +13,23 @@ public class LevelTests
     }
 
     [Fact]
-    public void ABeerRefillReadiesAlbinsAbilitiesHidesAndReturnsAfterItsCooldown()
+    public void ABeerRefillTakenByAlbinAloneReadiesHisAbilitiesHidesAndReturnsAfterItsCooldown()
     {
         var albin = Level1();
+        var refill = Play.Find<ResetJumpDash>();
+        Play.Teleport(Play.Find<Key>(), 12, 3);
+        Play.Frames(2);
+        Assert.True(refill.sr.enabled);
+
         Play.Key(KeyCode.LeftShift, 15);
         Play.Teleport(albin, 12, 3);
         Play.Frames(2);
-        var refill = Play.Find<ResetJumpDash>();
         Assert.False(refill.sr.enabled);
         Assert.False(refill.coll.enabled);
         Assert.True(refill.pSys.isPlaying);
 
+        Play.Key(KeyCode.Space);
+        Assert.True(albin.GetComponent<Rigidbody2D>().velocity.y > 7);
         Play.Key(KeyCode.LeftShift, 3);
         Assert.Equal(10f, albin.GetComponent<Rigidbody2D>().velocity.x, 1);
         Play.Seconds(3);
@@ -32,7 +38,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void TheKeysPromptShowsInReachAndInteractingMakesAlbinCarryIt()
+    public void TheKeysPromptShowsInReachInteractingMakesAlbinCarryItAndDetachThrowsItOff()
     {
         var albin = Level1();
         var key = Play.Find<Key>();
@@ -40,6 +46,9 @@ public class LevelTests
         Assert.False(key.interactText.enabled);
         Play.Key(KeyCode.RightArrow, 25);
         Assert.True(key.interactText.enabled);
+        Play.Key(KeyCode.LeftArrow, 40);
+        Assert.False(key.interactText.enabled);
+        Play.Key(KeyCode.RightArrow, 40);
 
         Play.Key(KeyCode.E);
         Assert.Equal(albin.transform, key.transform.parent);
@@ -47,16 +56,6 @@ public class LevelTests
         var offset = key.transform.position.x - albin.transform.position.x;
         Play.Key(KeyCode.LeftArrow, 20);
         Assert.Equal(-offset, key.transform.position.x - albin.transform.position.x, 2);
-    }
-
-    [Fact]
-    public void DetachLetsTheKeyGoWithAPushUpAndTheWayAlbinFaces()
-    {
-        var albin = Level1();
-        var key = Play.Find<Key>();
-        Play.Teleport(albin, 4, 0.5f);
-        Play.Key(KeyCode.E, 2);
-        Play.Key(KeyCode.LeftArrow, 2);
 
         key.Detach();
         Play.Frames(10);
@@ -66,19 +65,26 @@ public class LevelTests
     }
 
     [Fact]
-    public void InteractingWithAKossuBottleAddsItToTheKontainerAndLightsItsSlot()
+    public void KossuBottlesGoToTheKontainerLightingASlotEachAndAKeyInReachIsTakenNext()
     {
         var albin = Level1();
         var kontainer = Play.Find<KossuKontainer>();
+        var key = Play.Find<Key>();
+        Play.Teleport(key, 7.4f, 0.25f);
+        Play.Teleport(albin, 6.2f, 0.5f);
+        Play.Frames(1);
+        Play.Key(KeyCode.E);
+        Play.Key(KeyCode.E);
+        Assert.Equal(albin.transform, key.transform.parent);
+
         Play.Teleport(albin, 9, 0.5f);
         Play.Frames(1);
         Play.Key(KeyCode.E);
-
-        var bottle = Play.Find<DateVatten>("Kossu2");
-        Assert.Equal(new[] { bottle }, kontainer.kossun);
-        Assert.False(bottle.gameObject.activeSelf);
+        var bottles = new[] { Play.Find<DateVatten>("Kossu1"), Play.Find<DateVatten>("Kossu2") };
+        Assert.Equal(bottles, kontainer.kossun);
+        Assert.All(bottles, bottle => Assert.False(bottle.gameObject.activeSelf));
         Assert.True(kontainer.transform.GetChild(0).GetChild(0).gameObject.activeSelf);
-        Assert.False(kontainer.transform.GetChild(1).GetChild(0).gameObject.activeSelf);
+        Assert.True(kontainer.transform.GetChild(1).GetChild(0).gameObject.activeSelf);
     }
 
     [Fact]
@@ -95,9 +101,11 @@ public class LevelTests
     }
 
     [Fact]
-    public void DrowningHurtsAlbinOnceASecondWhileHeIsInThePool()
+    public void DrowningHurtsAlbinCarryingTheKeyOnceASecondWhileHeIsInThePool()
     {
         var albin = Level1();
+        Play.Teleport(albin, 4, 0.5f);
+        Play.Key(KeyCode.E, 2);
         Play.Teleport(albin, 40, 0.5f);
         Play.Seconds(0.9f);
         Assert.Equal(3, albin.health.hitpoints);
@@ -136,15 +144,19 @@ public class LevelTests
     }
 
     [Fact]
-    public void PlatformsMoveInStepAndCarryAlbinWhoLeavesWithAPush()
+    public void PlatformsMoveInStepAndCarryAlbinAndTheKeyAndAlbinLeavesWithAPush()
     {
         var albin = Level1();
         var platform = Play.Find<MovingPlatform>("Platform1");
         Assert.Equal(1f, platform.speedMultiplier);
         Assert.Equal(6f / 9f, Play.Find<MovingPlatform>("Platform2").speedMultiplier, 3);
+        var key = Play.Find<Key>();
+        key.GetComponent<Rigidbody2D>().isKinematic = false;
+        Play.Teleport(key, 50, 0.3f);
         Play.Teleport(albin, 49.5f, 0.6f);
         Play.Frames(10);
         Assert.Equal(platform.transform, albin.transform.parent);
+        Assert.Equal(platform.transform, key.transform.parent);
 
         var start = albin.transform.position - platform.transform.position;
         Play.Seconds(2);
@@ -154,5 +166,19 @@ public class LevelTests
         Play.Frames(3);
         Assert.Null(albin.transform.parent);
         Assert.Equal(0.4f, albin.GetComponent<Rigidbody2D>().velocity.x, 2);
+    }
+
+    [Fact]
+    public void APlatformTurnsAtItsEndAfterTheRestOfItsGroupHasArrived()
+    {
+        Level1();
+        var platform = Play.Find<MovingPlatform>("Platform1");
+        Play.Find<MovingPlatform>("Platform2").speed = 1;
+        Play.Seconds(4.6f);
+        Assert.Equal(58.5f, platform.transform.position.x, 1);
+        Play.Seconds(4);
+        Assert.Equal(58.5f, platform.transform.position.x, 1);
+        Play.Seconds(1.5f);
+        Assert.True(platform.transform.position.x < 58);
     }
 }

@@ -23,9 +23,10 @@ public class MenuTests
     }
 
     [Fact]
-    public void LetsGoShowsTheLevelSelectWhoseButtonLoadsTheLevel()
+    public void LetsGoShowsTheLevelSelectInPlaceOfTheInformationWhoseButtonLoadsTheLevel()
     {
         Play.Load("StartMenu");
+        Play.Find<StartMenu>().onPlayButtonPressed();
         Assert.False(Canvas("LevelSelectCanvas").enabled);
         Play.Find<Information>().onLetsGoPressed();
         Assert.True(Canvas("LevelSelectCanvas").enabled);

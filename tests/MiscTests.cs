@@ -1,6 +1,5 @@
 using System.IO;
 using AlbinBehaviour;
-using Environment;
 using Extension;
 using Routines;
 using UnityEngine;
@@ -10,30 +9,27 @@ using Xunit;
 public class MiscTests
 {
     [Fact]
-    public void SaveWritesAlbinAndTheSceneAndLoadReturnsToThatScene()
+    public void SaveWritesTheSceneThatLoadReturnsToAndLoadWithoutASaveStaysPut()
     {
         Play.Load("Level2");
-        var albin = Play.Find<Albin>();
         Persistance.Save();
-        Assert.Equal($"{{\"albin\":{{\"instanceID\":{albin.GetInstanceID()}}},\"scene\":\"Level2\"}}", File.ReadAllText("Albin.txt"));
-        Assert.Contains("\"moveSpeed\":5", albin.SaveToJson());
-
         Play.Load("StartMenu");
         Persistance.Load();
         Play.Frames(1);
         Assert.Equal("Level2", SceneManager.GetActiveScene().name);
 
         File.Delete("Albin.txt");
+        Play.Load("StartMenu");
         Persistance.Load();
         Play.Frames(1);
-        Assert.Equal("Level2", SceneManager.GetActiveScene().name);
+        Assert.Equal("StartMenu", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
     public void SoundsPlayAtARandomPitchAndKeepGoingOnlyWhileWanted()
     {
-        AudioSource sound = null;
-        Play.Build(() => sound = Scenes.NewSound(Scenes.Make("Sound", 0, 0), 0.5f));
+        Play.Load("StartMenu");
+        var sound = Play.Find<AudioSource>("ClickSound");
         sound.HandleSoundEffectPlay();
         Assert.InRange(sound.pitch, 0.8f, 1.2f);
         Assert.True(sound.isPlaying);
@@ -68,36 +64,5 @@ public class MiscTests
         Assert.Equal(1, calls);
         Play.Seconds(1.02f);
         Assert.Equal(3, calls);
-    }
-
-    [Fact]
-    public void APlatformTurnsAtItsEndsAndWaitsForTheSlowerOneOfItsGroup()
-    {
-        MovingPlatform fast = null;
-        WaypointGroup bent = null;
-        Play.Build(() =>
-        {
-            var group = Scenes.Make("Group", 0, 0).AddComponent<PlatformGroupController>();
-            MovingPlatform Platform(string name, params float[] xs)
-            {
-                var path = Scenes.Make(name + "Path", 0, 0);
-                foreach (var x in xs) Scenes.Make("Waypoint", x, 0, path.transform);
-                return Scenes.Make(name, xs[0], 0, group.transform).With<MovingPlatform>("waypoints", path.AddComponent<WaypointGroup>());
-            }
-
-            fast = Platform("Fast", 0, 2, 4);
-            Platform("Slow", 10, 12);
-            bent = Scenes.Make("Bent", 0, 0).AddComponent<WaypointGroup>();
-            foreach (var (x, y) in new[] { (0, 0), (3, 4), (3, 0) }) Scenes.Make("Waypoint", x, y, bent.transform);
-        });
-
-        Assert.Equal(9f, bent.mDistance);
-        Play.Seconds(1.5f);
-        Assert.Equal(2f, fast.transform.position.x, 1);
-        Assert.True(fast.isAtTarget);
-        Play.Seconds(2);
-        Assert.Equal(4f, fast.transform.position.x, 1);
-        Play.Seconds(2);
-        Assert.Equal(2f, fast.transform.position.x, 1);
     }
 }

@@ -33,6 +33,13 @@ public static class Play
 
     public static void Seconds(float seconds) => Frames((int)Math.Round(seconds / Time.fixedDeltaTime));
 
+    // Runs frames until the condition holds, for at most the given seconds, and says whether it held.
+    public static bool Until(Func<bool> condition, float seconds)
+    {
+        for (var i = 0; i < seconds / Time.fixedDeltaTime && !condition(); i++) Engine.Frame();
+        return condition();
+    }
+
     public static void Key(KeyCode key, int frames = 1)
     {
         Input.Hold(key, frames);

@@ -1,58 +1,58 @@
 using System.Linq;
+using Enemies;
 using UnityEngine;
 using Xunit;
 
-// Water waves pooled by an ObjectPooler that a SpawnerController lets spawn.
+// Level3's water waves, pooled by the spawners, with the wolf left out.
 public class SpawnerTests
 {
-    private static ObjectPooler Spawner(float albinX, bool activeOnLeft, bool domain, params object[] fields)
+    private static Albin Level3()
     {
-        ObjectPooler pooler = null;
-        Play.AlbinOnGround(albinX, () => pooler = Scenes.NewSpawner("Spawner", 10, domain ? 20 : 0, activeOnLeft,
-            domain ? Scenes.Make("Border", 20, 0).transform : null, fields));
-        return pooler;
+        Play.Load("Level3");
+        Play.Find<BigBadWolf>().gameObject.SetActive(false);
+        return Play.Find<Albin>();
     }
 
-    private static int Waves() => Engine.SceneObjects.Count(g => g.name == "Wave(Clone)" && g.activeSelf);
+    private static int Waves(float from, float to) => Engine.SceneObjects.Count(g =>
+        g.name == "Wave(Clone)" && g.activeSelf && g.transform.position.x >= from && g.transform.position.x <= to);
 
     [Fact]
-    public void ASpawnerOnAlbinsSideSpawnsAWaveEachIntervalThatHurtsAlbinOnItsWayUntilThePoolRunsDry()
+    public void ASpawnerSpawnsAtItsIntervalWhileAlbinIsOnItsSideAndADomainSpawnerWhenItsLastWaveIsGoneWhileHeIsInside()
     {
-        var pooler = Spawner(2, true, false, "size", 2, "interval", 1f, "animationStartOffset", 0.2f);
-        var albin = Play.Find<Albin>();
-        Play.Seconds(1.3f);
-        Assert.Equal(1, Waves());
-        Assert.True(pooler.current.transform.position.x < 10);
-        Play.Seconds(1.2f);
-        Assert.Equal(2, Waves());
-
-        Play.Seconds(2);
-        Assert.True(albin.health.hitpoints < 3);
-        Assert.Equal(0, Waves());
-        Assert.Null(pooler.current);
-        Play.Teleport(albin, 12, 0.5f);
-        Play.Frames(1);
-        Assert.False(Play.Get<bool>(pooler, "canSpawn"));
-    }
-
-    [Fact]
-    public void ADomainSpawnerSpawnsWhenItsLastWaveIsGoneOnlyWhileAlbinIsInTheDomain()
-    {
-        var pooler = Spawner(12, false, true, "size", 1, "usePredicate", true, "predicateDelay", 0.5f, "loop", true);
-        var albin = Play.Find<Albin>();
-        Play.Seconds(0.6f);
-        Assert.Equal(1, Waves());
-        Play.Seconds(2.2f);
-        Assert.Equal(0, Waves());
-        Play.Seconds(0.5f);
-        Assert.Equal(1, Waves());
-        Assert.True(pooler.current.transform.position.x < 13);
+        var albin = Level3();
+        var water = Play.Find<ObjectPooler>("WaterSpawner");
+        var domain = Play.Find<ObjectPooler>("DomainSpawner");
+        Play.Seconds(3.3f);
+        Assert.Equal(1, Waves(34, 56));
+        Play.Seconds(3.2f);
+        Assert.Equal(2, Waves(34, 56));
+        Assert.Equal(0, Waves(14, 31));
+        var last = water.current;
+        Play.Teleport(albin, 57, 0.5f);
+        Play.Seconds(4);
+        Assert.Equal(last, water.current);
 
         Play.Teleport(albin, 25, 0.5f);
-        Play.Seconds(3);
-        Assert.Equal(0, Waves());
-        Play.Teleport(albin, 5, 0.5f);
-        Play.Seconds(1);
-        Assert.Equal(0, Waves());
+        Assert.True(Play.Until(() => domain.current.activeSelf, 1.5f));
+        Assert.Equal(1, Waves(14, 31));
+        Assert.True(Play.Until(() => !domain.current.activeSelf, 3.5f));
+        Play.Seconds(1.5f);
+        Assert.False(domain.current.activeSelf);
+        Play.Teleport(albin, 25, 0.5f);
+        Assert.True(Play.Until(() => domain.current.activeSelf, 1.5f));
+    }
+
+    [Fact]
+    public void AWaterWaveRunsToItsWaypointHurtingAlbinOnItsWayAndThenGoes()
+    {
+        var albin = Level3();
+        Play.Teleport(albin, 40, 0.5f);
+        var pooler = Play.Find<ObjectPooler>("WaterSpawner");
+        Assert.True(Play.Until(() => pooler.current.activeSelf, 4));
+        var wave = pooler.current;
+        Assert.True(Play.Until(() => albin.health.hitpoints < 3, 4));
+        Assert.InRange(wave.transform.position.x, 40, 41.1f);
+        Assert.True(Play.Until(() => !wave.activeSelf, 2));
+        Assert.InRange(wave.transform.position.x, 35, 35.6f);
     }
 }
