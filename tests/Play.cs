@@ -20,12 +20,6 @@ public static class Play
         Engine.Frame();
     }
 
-    public static void Build(Action build)
-    {
-        Engine.AddScene("Test", build);
-        Load("Test");
-    }
-
     public static void Frames(int count)
     {
         for (var i = 0; i < count; i++) Engine.Frame();
@@ -61,15 +55,15 @@ public static class Play
             .Invoke(target, arguments);
 
     // Albin standing at x on a long stretch of ground.
-    public static Albin AlbinOnGround(float x = 0, Action more = null)
+    public static Albin AlbinOnGround(float x = 0)
     {
         Albin albin = null;
-        Build(() =>
+        Engine.AddScene("Test", () =>
         {
             Scenes.NewGround(-30, 30);
             albin = Scenes.Common(x, 0, 200);
-            more?.Invoke();
         });
+        Load("Test");
         return albin;
     }
 
