@@ -8,7 +8,7 @@ public class AlbinTests
     [Fact]
     public void ArrowsMoveAlbinUpToHisSpeedAndTurnHimAndSpaceJumpsFromTheGround()
     {
-        var albin = Play.AlbinOnGround();
+        var albin = Play.Level1();
         var body = albin.GetComponent<Rigidbody2D>();
 
         Play.Key(KeyCode.RightArrow, 30);
@@ -32,7 +32,7 @@ public class AlbinTests
     [Fact]
     public void DashCarriesAlbinAtTwiceHisSpeedWithoutGravityOnlyOncePerCooldown()
     {
-        var albin = Play.AlbinOnGround();
+        var albin = Play.Level1();
         Play.Teleport(albin, 0, 4);
 
         Play.Key(KeyCode.LeftShift, 11);
@@ -66,7 +66,7 @@ public class AlbinTests
     [Fact]
     public void AHitKnocksAlbinAwayFlashingAndInvulnerableAndOutOfHitpointsHeStartsAgainAtHisStart()
     {
-        var albin = Play.AlbinOnGround(2);
+        var albin = Play.Level1();
         Play.Seconds(1.1f);
         Play.Key(KeyCode.RightArrow, 20);
 
@@ -88,7 +88,7 @@ public class AlbinTests
         Assert.False(albin.disableMovement);
 
         albin.health.TakeDamage(2, Vector2.zero);
-        Assert.Equal(new Vector3(2, 0.5f), albin.transform.position);
+        Assert.Equal(new Vector3(0, 0.5f), albin.transform.position);
         Assert.Equal(3, albin.health.hitpoints);
     }
 }

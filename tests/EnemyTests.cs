@@ -14,6 +14,16 @@ public class EnemyTests
     public void AnEnemyWalksItsPathJumpingTheBlockAndTheGapAndChasesAlbinInRangeToHurtHimOnContact()
     {
         Play.Load("Level2");
+        var albin = Play.Find<Albin>();
+        var ekonom = Play.Find<Ekonom>();
+        // Once its chase has reached Albin's x, the Ekonom heads for its first waypoint (x 8) again.
+        Assert.True(Play.Until(() => { Play.Teleport(albin, ekonom.transform.position.x, 3); return ekonom.foeRegistered; }, 1));
+        Play.Teleport(albin, ekonom.transform.position.x, 3);
+        Play.Frames(1);
+        Play.Teleport(albin, 0, 0.5f);
+        Play.Seconds(1);
+        Assert.True(ekonom.transform.position.x < 8.5f);
+
         var dateit = Play.Find<Dateit>();
         float min = 26, max = 26, lowest = 1;
         for (var i = 0; i < 600; i++)
@@ -30,7 +40,6 @@ public class EnemyTests
 
         var infuit = Play.Find<Infuit>();
         infuit.attackInterval = 100;
-        var albin = Play.Find<Albin>();
         Play.Teleport(albin, 41, 0.5f);
         Assert.True(Play.Until(() => albin.health.hitpoints < 3, 3));
         Assert.True(infuit.foeRegistered);
@@ -59,6 +68,11 @@ public class EnemyTests
         foreach (var enemy in enemies) enemy.health.TakeDamage(enemy.health.hitpoints, Vector2.zero);
         Assert.All(enemies, enemy => Assert.True(Play.Get<AudioSource>(enemy, "enemyDeathSound").isPlaying));
         Assert.All(enemies, enemy => Assert.Equal(0, enemy.damage));
+        // The dying Ekonom, knocked back into Albin, doesn't hurt him.
+        var albin = Play.Find<Albin>();
+        Play.Teleport(albin, ekonom.transform.position.x + 0.9f, 0.5f);
+        Play.Frames(2);
+        Assert.False(albin.disableMovement);
         Play.Seconds(0.6f);
         Assert.All(enemies, enemy => Assert.False(enemy.gameObject.activeSelf));
     }
@@ -104,6 +118,9 @@ public class EnemyTests
         Assert.True(Play.Until(() => !projectile.gameObject.activeSelf, 0.5f));
         Play.Teleport(albin, infuit.transform.position.x - 3, 0.5f);
         Assert.True(Play.Until(() => pooler.current != projectile && pooler.current.gameObject.activeSelf, 3));
+        Assert.True(Play.Until(() => !pooler.current.gameObject.activeSelf, 3.5f));
+        Play.Teleport(albin, infuit.transform.position.x - 3, 0.5f);
+        Assert.True(Play.Until(() => pooler.current == projectile && projectile.gameObject.activeSelf, 3));
     }
 
     [Fact]
@@ -126,27 +143,6 @@ public class EnemyTests
         Assert.Equal(Vector2.zero, projectile.rb.velocity);
         Assert.True(projectile.gameObject.activeSelf);
         Assert.True(Play.Until(() => !projectile.gameObject.activeSelf, 0.5f));
-    }
-
-    [Fact]
-    public void GetNextWaypointTurnsAtTheEndsAndHoldsTheFirstWhileChasingOrWithOne()
-    {
-        Play.Load("Level2");
-        var ekonom = Play.Find<Ekonom>();
-        int Next()
-        {
-            Play.Call(ekonom, "GetNextWaypoint");
-            return Play.Get<int>(ekonom, "WaypointIdx");
-        }
-
-        Engine.Set(ekonom, "WaypointIdx", 0);
-        Assert.Equal(new[] { 1, 0, 1 }, new[] { Next(), Next(), Next() });
-        Engine.Set(ekonom, "WaypointIdx", 0);
-        ekonom.foeRegistered = true;
-        Assert.Equal(0, Next());
-        ekonom.foeRegistered = false;
-        ekonom.wg.mWaypoints.RemoveAt(1);
-        Assert.Equal(0, Next());
     }
 
     [Fact]
@@ -183,9 +179,14 @@ public class EnemyTests
         Assert.Equal(under.y, lowest.y, 0.1);
         Assert.True(albin.health.hitpoints < 3);
 
+        // Past the domain's end, with Albin beyond it, the wolf is kept from attacking, even once its cooldown is over.
+        Play.Teleport(albin, 58, 0.5f);
         Play.Teleport(wolf, 51, 5);
+        wolf.canAttack = true;
         Play.Frames(2);
         Assert.Equal(30f, wolf.minDistanceToGround);
+        Assert.False(wolf.canAttack);
+        Play.Seconds(3);
         Assert.False(wolf.canAttack);
         wolf.health.TakeDamage(3, Vector2.zero);
         Play.Seconds(0.6f);

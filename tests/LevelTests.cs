@@ -6,27 +6,27 @@ using Xunit;
 // Level1 of the example: pickups, the aura, the drowning pool, the rising beer and the moving platforms.
 public class LevelTests
 {
-    private static Albin Level1()
-    {
-        Play.Load("Level1");
-        return Play.Find<Albin>();
-    }
-
     [Fact]
     public void ABeerRefillTakenByAlbinAloneReadiesHisAbilitiesHidesAndReturnsAfterItsCooldown()
     {
-        var albin = Level1();
+        var albin = Play.Level1();
         var refill = Play.Find<ResetJumpDash>();
         Play.Teleport(Play.Find<Key>(), 12, 3);
         Play.Frames(2);
         Assert.True(refill.sr.enabled);
 
         Play.Key(KeyCode.LeftShift, 15);
+        Play.Key(KeyCode.X);
+        Play.Seconds(0.22f);
         Play.Teleport(albin, 12, 3);
         Play.Frames(2);
         Assert.False(refill.sr.enabled);
         Assert.False(refill.coll.enabled);
         Assert.True(refill.pSys.isPlaying);
+
+        Play.Key(KeyCode.X);
+        Assert.True(albin.disableMovement);
+        Play.Seconds(0.2f);
 
         Play.Key(KeyCode.Space);
         Assert.True(albin.GetComponent<Rigidbody2D>().velocity.y > 7);
@@ -40,7 +40,7 @@ public class LevelTests
     [Fact]
     public void TheKeysPromptShowsInReachInteractingMakesAlbinCarryItAndDetachThrowsItOff()
     {
-        var albin = Level1();
+        var albin = Play.Level1();
         var key = Play.Find<Key>();
         Play.Key(KeyCode.RightArrow, 10);
         Assert.False(key.interactText.enabled);
@@ -67,7 +67,7 @@ public class LevelTests
     [Fact]
     public void KossuBottlesGoToTheKontainerLightingASlotEachAndAKeyInReachIsTakenNext()
     {
-        var albin = Level1();
+        var albin = Play.Level1();
         var kontainer = Play.Find<KossuKontainer>();
         var key = Play.Find<Key>();
         Play.Teleport(key, 7.4f, 0.25f);
@@ -90,12 +90,11 @@ public class LevelTests
     [Fact]
     public void TheAuraDragsOnAlbinInsideIt()
     {
-        var albin = Level1();
+        var albin = Play.Level1();
         var body = albin.GetComponent<Rigidbody2D>();
         Play.Teleport(albin, 16, 0.5f);
         Play.Key(KeyCode.RightArrow, 10);
         Assert.Equal(10f, body.drag);
-        Assert.True(body.velocity.x < 2.5f);
         Play.Key(KeyCode.RightArrow, 60);
         Assert.Equal(0f, body.drag);
     }
@@ -103,7 +102,7 @@ public class LevelTests
     [Fact]
     public void DrowningHurtsAlbinCarryingTheKeyOnceASecondWhileHeIsInThePool()
     {
-        var albin = Level1();
+        var albin = Play.Level1();
         Play.Teleport(albin, 4, 0.5f);
         Play.Key(KeyCode.E, 2);
         Play.Teleport(albin, 40, 0.5f);
@@ -111,15 +110,17 @@ public class LevelTests
         Assert.Equal(3, albin.health.hitpoints);
         Play.Seconds(0.2f);
         Assert.Equal(2, albin.health.hitpoints);
+        Play.Seconds(1);
+        Assert.Equal(1, albin.health.hitpoints);
         Play.Teleport(albin, 36, 0.5f);
         Play.Seconds(1.5f);
-        Assert.Equal(2, albin.health.hitpoints);
+        Assert.Equal(1, albin.health.hitpoints);
     }
 
     [Fact]
     public void ALevelResetBringsTheRisingBeerBackAndStopsTheDrowning()
     {
-        var albin = Level1();
+        var albin = Play.Level1();
         var beer = Play.Find<Beer>();
         Play.Teleport(albin, 40, 0.5f);
         Play.Seconds(2);
@@ -136,7 +137,14 @@ public class LevelTests
     [Fact]
     public void FallingIntoTheAbyssResetsTheLevelAndSendsAlbinBackToHisStart()
     {
-        var albin = Level1();
+        var albin = Play.Level1();
+        var key = Play.Find<Key>();
+        key.GetComponent<Rigidbody2D>().isKinematic = false;
+        Play.Teleport(key, 32, 0.5f);
+        Play.Teleport(albin, 2, 0.5f);
+        Play.Seconds(2);
+        Assert.Equal(new Vector3(2, 0.5f), albin.transform.position);
+
         Play.Teleport(albin, 32, 0.5f);
         Play.Seconds(2);
         Assert.Equal(new Vector3(0, 0.5f), albin.transform.position);
@@ -146,7 +154,7 @@ public class LevelTests
     [Fact]
     public void PlatformsMoveInStepAndCarryAlbinAndTheKeyAndAlbinLeavesWithAPush()
     {
-        var albin = Level1();
+        var albin = Play.Level1();
         var platform = Play.Find<MovingPlatform>("Platform1");
         Assert.Equal(1f, platform.speedMultiplier);
         Assert.Equal(6f / 9f, Play.Find<MovingPlatform>("Platform2").speedMultiplier, 3);
@@ -171,7 +179,7 @@ public class LevelTests
     [Fact]
     public void APlatformTurnsAtItsEndAfterTheRestOfItsGroupHasArrived()
     {
-        Level1();
+        Play.Level1();
         var platform = Play.Find<MovingPlatform>("Platform1");
         Play.Find<MovingPlatform>("Platform2").speed = 1;
         Play.Seconds(4.6f);

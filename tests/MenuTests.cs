@@ -47,7 +47,7 @@ public class MenuTests
         Assert.Equal(0f, Time.timeScale);
         Assert.True(menu.pauseCanvas.activeInHierarchy);
         var albin = Play.Find<Albin>().transform.position;
-        Play.Frames(10);
+        Play.Key(KeyCode.RightArrow, 10);
         Assert.Equal(albin, Play.Find<Albin>().transform.position);
 
         menu.OpenControls();

@@ -31,6 +31,9 @@ public class MiscTests
         Play.Load("StartMenu");
         var sound = Play.Find<AudioSource>("ClickSound");
         sound.HandleSoundEffectPlay();
+        var pitch = sound.pitch;
+        sound.HandleSoundEffectPlay();
+        Assert.NotEqual(pitch, sound.pitch);
         Assert.InRange(sound.pitch, 0.8f, 1.2f);
         Assert.True(sound.isPlaying);
 

@@ -8,7 +8,7 @@ using Xunit;
 // The engine's state is shared, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Loads the example's scenes, or a small one built from its pieces, and runs them frame by frame.
+// Loads the example's scenes and runs them frame by frame.
 public static class Play
 {
     static Play() => Scenes.Register();
@@ -18,6 +18,13 @@ public static class Play
         Time.timeScale = 1;
         SceneManager.LoadScene(scene);
         Engine.Frame();
+    }
+
+    // Level1, where Albin starts at (0, 0.5) on the ground.
+    public static Albin Level1()
+    {
+        Load("Level1");
+        return Find<Albin>();
     }
 
     public static void Frames(int count)
@@ -48,23 +55,6 @@ public static class Play
         for (var type = target.GetType(); ; type = type.BaseType)
             if (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) is { } info)
                 return (T)info.GetValue(target);
-    }
-
-    public static object Call(object target, string method, params object[] arguments) =>
-        target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-            .Invoke(target, arguments);
-
-    // Albin standing at x on a long stretch of ground.
-    public static Albin AlbinOnGround(float x = 0)
-    {
-        Albin albin = null;
-        Engine.AddScene("Test", () =>
-        {
-            Scenes.NewGround(-30, 30);
-            albin = Scenes.Common(x, 0, 200);
-        });
-        Load("Test");
-        return albin;
     }
 
     public static void Teleport(Component body, float x, float y)
