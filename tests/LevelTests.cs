@@ -24,6 +24,7 @@ public class LevelTests
         Assert.False(refill.coll.enabled);
         Assert.True(refill.pSys.isPlaying);
 
+        // The dash and the bash used before the refill are ready again, and so is an air jump.
         Play.Key(KeyCode.X);
         Assert.True(albin.disableMovement);
         Play.Seconds(0.2f);
