@@ -44,18 +44,11 @@ public static class Program
                     Run(int.Parse(words[1]));
                     break;
                 case "save":
+                    Try("save", Persistance.Save);
+                    break;
                 case "load":
-                    try
-                    {
-                        if (words[0] == "save") Persistance.Save();
-                        else Persistance.Load();
-                    }
-                    catch (Exception e)
-                    {
-                        Console.WriteLine($"{words[0]}: {e.Message}");
-                    }
-
-                    if (words[0] == "load") Run(1);
+                    Try("load", Persistance.Load);
+                    Run(1);
                     break;
                 case "quit":
                     return;
@@ -73,6 +66,19 @@ public static class Program
     private static void Run(int frames)
     {
         for (var i = 0; i < frames; i++) Engine.Frame();
+    }
+
+    // Runs a command's call, printing its error instead of ending the example.
+    private static void Try(string command, Action call)
+    {
+        try
+        {
+            call();
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine($"{command}: {e.Message}");
+        }
     }
 
     private static void Click(string method, string argument)

@@ -40,15 +40,15 @@ public class MenuTests
     [Fact]
     public void EscapePausesAndResumesAndThePauseMenuLeadsToControlsAndTheStartMenu()
     {
-        Play.Load("Level1");
+        var albin = Play.Level1();
         var menu = Play.Find<PauseMenu>();
         Assert.False(menu.pauseMenu.activeSelf);
         Play.Key(KeyCode.Escape);
         Assert.Equal(0f, Time.timeScale);
         Assert.True(menu.pauseCanvas.activeInHierarchy);
-        var albin = Play.Find<Albin>().transform.position;
+        var position = albin.transform.position;
         Play.Key(KeyCode.RightArrow, 10);
-        Assert.Equal(albin, Play.Find<Albin>().transform.position);
+        Assert.Equal(position, albin.transform.position);
 
         menu.OpenControls();
         Assert.True(menu.controlsCanvas.activeSelf);
