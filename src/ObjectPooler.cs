@@ -36,7 +36,7 @@ public class ObjectPooler : MonoBehaviour
             return false;
         }
 
-        return !current.activeSelf;
+        return current != null && !current.activeSelf;
     }
 
     void OnDrawGizmos()
@@ -71,7 +71,7 @@ public class ObjectPooler : MonoBehaviour
 
     private void OnEnable()
     {
-        current = _poolDictionary[gObj.name].Peek();
+        _poolDictionary[gObj.name].TryPeek(out current);
         if (usePredicate)
         {
             StartCoroutine(predicateDelay > 0f

@@ -24,17 +24,21 @@ public class EnemyTests
         Play.Seconds(1);
         Assert.True(ekonom.transform.position.x < 8.5f);
 
+        // A third waypoint, at x 27: from it the Dateit walks back to its first.
         var dateit = Play.Find<Dateit>();
-        float min = 26, max = 26, lowest = 1;
+        dateit.wg.mWaypoints.Add(Scenes.Make("Waypoint", 27, 0.5f).transform);
+        float min = 26, max = 26, lowest = 1, back = 31;
         for (var i = 0; i < 600; i++)
         {
             Play.Frames(1);
             min = System.Math.Min(min, dateit.transform.position.x);
             max = System.Math.Max(max, dateit.transform.position.x);
             lowest = System.Math.Min(lowest, dateit.transform.position.y);
+            if (max > 30.5f) back = System.Math.Min(back, dateit.transform.position.x);
         }
 
         Assert.InRange(min, 22.5f, 23.5f);
+        Assert.True(back < 23.5f);
         Assert.InRange(max, 30.5f, 31.5f);
         Assert.True(lowest > 0.4f);
 
@@ -63,8 +67,15 @@ public class EnemyTests
         Assert.Equal(new HashSet<float> { 0.2f, 1f }, alphas);
         Assert.True(ekonom.GetComponent<Rigidbody2D>().velocity.x > 0);
 
+        // An enemy without knockback moves again after a hit.
+        var dateit = Play.Find<Dateit>();
+        dateit.knockbackMultiplier = 0;
+        dateit.health.TakeDamage(1, Vector2.zero);
+        Play.Seconds(0.6f);
+        Assert.False(dateit.disableMovement);
+
         Play.Seconds(0.2f);
-        var enemies = new Enemy[] { ekonom, Play.Find<Dateit>(), Play.Find<Infuit>() };
+        var enemies = new Enemy[] { ekonom, dateit, Play.Find<Infuit>() };
         foreach (var enemy in enemies) enemy.health.TakeDamage(enemy.health.hitpoints, Vector2.zero);
         Assert.All(enemies, enemy => Assert.True(Play.Get<AudioSource>(enemy, "enemyDeathSound").isPlaying));
         Assert.All(enemies, enemy => Assert.Equal(0, enemy.damage));
@@ -154,6 +165,8 @@ public class EnemyTests
         Play.Find<VultureHover>().Hover();
         Assert.Equal(2.8f, wolf.minDistanceToGround);
         wolf.primaryAttackWeight = wolf.secondaryAttackWeight = 0;
+        // From far left of Albin, the wolf flies right to him.
+        Play.Teleport(wolf, 3, 5);
         Assert.True(Play.Until(() => Mathf.Abs(wolf.transform.position.x - albin.transform.position.x) < 0.5f, 8));
         Assert.InRange(wolf.transform.position.y, 2.5f, 4f);
 
@@ -178,6 +191,13 @@ public class EnemyTests
         Assert.Equal(under.x, lowest.x, 0.1);
         Assert.Equal(under.y, lowest.y, 0.1);
         Assert.True(albin.health.hitpoints < 3);
+
+        // Ready to attack with Albin up above it, the wolf dives up at him, stops at once and moves again.
+        Assert.True(Play.Until(() => wolf.canAttack, 10));
+        Play.Teleport(albin, wolf.transform.position.x, wolf.transform.position.y + 1.2f);
+        Play.Frames(1);
+        Assert.True(wolf.disableMovement);
+        Assert.True(Play.Until(() => !wolf.disableMovement, 3));
 
         // Past the domain's end, with Albin beyond it, the wolf is kept from attacking, even once its cooldown is over.
         Play.Teleport(albin, 58, 0.5f);

@@ -104,6 +104,8 @@ public class LevelTests
     public void DrowningHurtsAlbinCarryingTheKeyOnceASecondWhileHeIsInThePool()
     {
         var albin = Play.Level1();
+        // A second collider enters the pool with Albin's body.
+        Scenes.Box(albin.gameObject, 0.8f, 0.8f);
         Play.Teleport(albin, 4, 0.5f);
         Play.Key(KeyCode.E, 2);
         Play.Teleport(albin, 40, 0.5f);
@@ -126,6 +128,7 @@ public class LevelTests
         Play.Teleport(albin, 40, 0.5f);
         Play.Seconds(2);
         Assert.True(beer.transform.position.y > -14.5f);
+        Assert.Equal(25f, beer.transform.position.x, 3);
 
         Play.Find<EnvironmentController>().ResetLevelEnvironment();
         Play.Frames(1);
@@ -133,6 +136,7 @@ public class LevelTests
         var hitpoints = albin.health.hitpoints;
         Play.Seconds(2);
         Assert.Equal(hitpoints, albin.health.hitpoints);
+        Assert.Equal(25f, beer.transform.position.x, 3);
     }
 
     [Fact]

@@ -161,9 +161,7 @@ namespace Enemies
             velocity.x = Mathf.Clamp(velocity.x, -moveSpeed, moveSpeed);
             _rb.velocity = velocity;
             
-            var absFoeX = Mathf.Abs(foeDirection.x - transform.position.x);
-            
-            var targetPosX = transform.position.x - absFoeX;
+            var targetPosX = foeDirection.x;
             
             
             var speed = acceleration * targetPosX - _rb.velocity.x * leftRightDamping;
@@ -264,7 +262,8 @@ namespace Enemies
             _rb.AddForce(aim.normalized * 20, ForceMode2D.Impulse);
             
 
-            yield return new WaitUntil(() => transform.position.y <= originalPos.y - minDistanceToGround + -0.1);
+            yield return new WaitForFixedUpdate();
+            yield return new WaitUntil(() => transform.position.y <= originalPos.y - minDistanceToGround + -0.1 || _rb.velocity.y > -0.01f);
             
             _rb.velocity = Vector2.zero;
             _rb.gravityScale = gScale;

@@ -84,6 +84,7 @@ namespace Enemies
         
         protected override void Death()
         {
+            base.Death();
             enemyDeathSound.HandleSoundEffectPlay();
             damage = 0;
             

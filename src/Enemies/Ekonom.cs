@@ -67,6 +67,7 @@ namespace Enemies
 
         protected override void Death()
         {
+            base.Death();
             enemyDeathSound.HandleSoundEffectPlay();
             damage = 0;   
             dieRoutine = StartCoroutine(Die());

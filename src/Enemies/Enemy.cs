@@ -170,7 +170,7 @@ namespace Enemies
         protected bool IsGrounded()
         {
             Collider2D[] results = new Collider2D[2];
-            return grounded.OverlapCollider(mContactFilter2D, results) == 1;
+            return grounded.OverlapCollider(mContactFilter2D, results) > 0;
         }
 
         protected virtual bool CheckJumpGap()
@@ -262,6 +262,7 @@ namespace Enemies
 
             if (knockbackMultiplier == 0)
             {
+                disableMovement = false;
                 return;
             }
 
@@ -284,7 +285,7 @@ namespace Enemies
             
             if (WaypointIdx == wg.mWaypoints.Count - 1)
             {
-                WaypointIdx--;
+                WaypointIdx = 0;
                 return;
             }
 

@@ -48,7 +48,7 @@ namespace Enemies
 
         private void OnEnable()
         {
-            current = _poolDictionary[gObj.name].Peek();
+            _poolDictionary[gObj.name].TryPeek(out current);
         }
 
         private Projectile SpawnFromPool(string objectName, Vector2 pos, Quaternion rot)

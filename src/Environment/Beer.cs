@@ -20,7 +20,7 @@ namespace Environment
             // body back to it.
             startPosition = transform.position;
             target = new Vector2(transform.position.x, transform.position.y + 400);
-            rb.velocity = target.normalized * speed;
+            rb.velocity = (target - startPosition).normalized * speed;
         }
         
         /// <summary>
@@ -39,14 +39,14 @@ namespace Environment
         private new void OnEnable()
         {
             base.OnEnable();
-            rb.velocity = target.normalized * speed;
+            rb.velocity = (target - startPosition).normalized * speed;
         }
 
         public override void OnLevelReset()
         {
             rb.velocity = Vector2.zero;
             rb.position = startPosition;
-            rb.velocity = target.normalized * speed;
+            rb.velocity = (target - startPosition).normalized * speed;
         }
     }
 }

@@ -35,7 +35,8 @@ namespace Environment
 
         private void OnTriggerEnter2D(Collider2D other)
         {
-            // Each enter starts a new coroutine, and only the latest handle is kept for stopping.
+            // Each enter stops the drowning started before it, so only the latest one runs.
+            if (drowning != null) StopCoroutine(drowning);
             drowning = StartCoroutine(Drown());
         }
 
