@@ -263,7 +263,7 @@ namespace Enemies
             
 
             yield return new WaitForFixedUpdate();
-            yield return new WaitUntil(() => transform.position.y <= originalPos.y - minDistanceToGround + -0.1 || _rb.velocity.y > -0.01f);
+            yield return new WaitUntil(() => transform.position.y <= originalPos.y - minDistanceToGround - 0.1 || _rb.velocity.y > -0.01f);
             
             _rb.velocity = Vector2.zero;
             _rb.gravityScale = gScale;

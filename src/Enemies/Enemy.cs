@@ -242,7 +242,7 @@ namespace Enemies
         {
             var vector2 = (hitFrom - (Vector2)transform.position).normalized;
             _rb.AddRelativeForce(new Vector2(
-                    -vector2.x * knockbackMultiplier, 1 * (knockbackMultiplier - 5)),
+                    -vector2.x * knockbackMultiplier, knockbackMultiplier - 5),
                 ForceMode2D.Impulse);
 
             yield return new WaitUntil(predicate);
