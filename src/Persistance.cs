@@ -10,7 +10,7 @@ public static class Persistance
 {
     public static void Save()
     {
-        var save = new SaveFile(Object.FindObjectOfType<Albin>().GetComponent<Albin>(),  SceneManager.GetActiveScene().name );
+        var save = new SaveFile(Object.FindObjectOfType<Albin>(),  SceneManager.GetActiveScene().name );
         Object.FindObjectOfType<Albin>().SaveToJson();
         
         using var fs = File.Open(Path.Combine(System.Environment.CurrentDirectory,"Albin.txt"), FileMode.Create,
