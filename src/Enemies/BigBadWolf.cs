@@ -161,10 +161,7 @@ namespace Enemies
             velocity.x = Mathf.Clamp(velocity.x, -moveSpeed, moveSpeed);
             _rb.velocity = velocity;
             
-            var targetPosX = foeDirection.x;
-            
-            
-            var speed = acceleration * targetPosX - _rb.velocity.x * leftRightDamping;
+            var speed = acceleration * foeDirection.x - _rb.velocity.x * leftRightDamping;
             
             _rb.AddForce(new Vector2(speed, 0.0f));
 
